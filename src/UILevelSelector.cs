@@ -150,7 +150,7 @@ public sealed class UILevelSelector : UIMenuPanel
         {
             // Levels up to and including the next available index can be started; later ones are
             // shown but locked.
-            var isAvailable = _cursor <= _nextAvailableLevel;
+            var isAvailable = _cursor <= _nextAvailableLevel && GameVersion.IsLevelAuthorized(_cursor);
             levelDescription.text = levels[_cursor].GetDescription();
             levelDisabledMessage.text = string.Empty;
             startLevel.interactable = isAvailable;

@@ -1,0 +1,9 @@
+namespace MarsExtraction.AI
+{
+    public enum AIAgentState
+    {
+        Search,
+        Track,
+        Attack
+    }
+}

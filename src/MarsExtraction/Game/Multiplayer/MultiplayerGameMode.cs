@@ -1,0 +1,11 @@
+namespace MarsExtraction.Game.Multiplayer
+{
+    /// <summary>
+    /// Match rules; in OneShot every player hit kills.
+    /// </summary>
+    public enum MultiplayerGameMode
+    {
+        Deathmatch,
+        OneShot
+    }
+}

@@ -1,0 +1,3 @@
+// Namespaces that using lines name but that hold no type.
+namespace MarsExtraction.Commons { }
+namespace MarsExtraction.Game.Particles { }
