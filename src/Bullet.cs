@@ -71,7 +71,7 @@ public class Bullet : MonoBehaviour
                 if( colorInfo.Length == 3 ) {
                     _multiplayerMode = FindObjectOfType<MultiplayerMode>();
                     if( _multiplayerMode != null && _multiplayerMode.Mode == MultiplayerGameMode.OneShot ) {
-                        // StartActivity(int) overwrites this; the parameterless overload keeps it.
+                        // StartActivity(int) keeps it on every later shot too.
                         damages = 1000;
                     }
                     int player;
@@ -111,7 +111,7 @@ public class Bullet : MonoBehaviour
     public void StartActivity( int fDamages )
     {
         // Damage is set even before Start; velocity and timer are reset only once initialized.
-        damages = fDamages;
+        damages = _multiplayerMode != null && _multiplayerMode.Mode == MultiplayerGameMode.OneShot ? 1000 : fDamages;
 
         if( _initialized ){
             _rigidBody.velocity = Vector3.zero;

@@ -22,11 +22,18 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", _prefs);
         StandIn.Reset();
         SetStatic(typeof(GamePrefs), "_loaded", false);
-        GamePrefs.settings = new MarsExtraction.GameSettings();
         SetStatic(typeof(PlayerStatsManager), "_loaded", false);
         SetStatic(typeof(PlayerStatsManager), "_data", new PlayerStatsManager.PlayerData());
         ((IDictionary)Static(typeof(LevelManager), "_params")).Clear();
         ((IDictionary)Static(typeof(Messenger), "_handlers")).Clear();
+        // GameVersion keeps what the last Menu load set: back to a Registered build's values.
+        foreach (var (name, value) in new (string, object)[] { ("Build", GameVersion.BuildType.Registered), ("IsShareware", false),
+            ("AuthorizedLevels", new[] { 0, 1, 2 }), ("MultiplayerLimit", 2), ("VRDisableCardboard", false), ("VRForceCardboard", false) })
+            typeof(GameVersion).GetProperty(name).SetValue(null, value);
+        GameVRSettings.ForceCardboardVR = false;
+        SetStatic(typeof(MarsExtraction.Monetization.UnityAdsIntegration), "s_canShow", false);
+        GamePrefs.settings = new MarsExtraction.GameSettings();
+        GamePrefs.settings.Reset();
         StandIn.Report += Reports.Add;
         Build(null);
     }

@@ -15,6 +15,10 @@ namespace UnityEngine.Advertisements
     {
         public static bool IsReady(string placementId = null) => true;
 
-        public static void Show(string placementId = null, ShowOptions showOptions = null) => showOptions?.resultCallback?.Invoke(ShowResult.Skipped);
+        public static void Show(string placementId = null, ShowOptions showOptions = null)
+        {
+            StandIn.Emit("ad: Skipped");
+            showOptions?.resultCallback?.Invoke(ShowResult.Skipped);
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace MarsExtraction.Tutorial
         private float _timeForChalenge = 5f;
 
         // private fields
-        private MovementStep _step = MovementStep.Translation;
+        private MovementStep _step = MovementStep.None;
 
         /// <summary>
         /// The intro messages run in a coroutine so Update keeps ticking while they play.

@@ -1,0 +1,428 @@
+// Jobs 13-20 (HUD messages, pause, game over, level complete, camera, multiplayer match, tutorial, cheat code) and their rules.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using InControl;
+using MarsExtraction.Game.Multiplayer;
+using MarsExtraction.Tutorial;
+using MarsExtraction.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FlowTests : GameTest
+{
+    static GameObject Go(string name) => GameObject.Find(name);
+    static bool Shown(string window) => Find<UIBaseWindow>(window).container.activeSelf;
+    static string Text(Component parent, string name) => parent.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
+
+    [Fact]
+    public void Job13_HudMessages_PlainShowsForItsTime_ActorTypesHidesAndNotifies()
+    {
+        var player = StartLevel(1);
+        var ui = Find<UIMessageDisplayer>();
+        var crosshair = Find<UICrosshair>().gameObject;
+        player.ShowMessage("game.area.message", false, 2);
+        Assert.True(ui.messageContainer.activeSelf);
+        Assert.Equal("Checkpoint reached.", ui.messageText.text);
+        Assert.False(crosshair.activeSelf);
+        Run(1.9f);
+        Assert.True(ui.messageContainer.activeSelf);
+        Run(0.2f);
+        Assert.False(ui.messageContainer.activeSelf);
+        Assert.True(crosshair.activeSelf);
+
+        int done = 0;
+        Messenger.Register("player.message.done", m => done++);
+        player.ShowMessage("tutorial.begin.message0", true, 1);
+        Run(0.2f);
+        Assert.True(ui.actorContainer.activeSelf);
+        Assert.False(crosshair.activeSelf);
+        Assert.StartsWith("Wel", ui.actorMessage.text);
+        Assert.NotEqual("Welcome, pilot.", ui.actorMessage.text);
+        Run(0.5f);
+        Assert.Equal("Welcome, pilot.", ui.actorMessage.text);
+        Assert.True(ui.actorContainer.activeSelf);
+        Assert.Equal(0, done);
+        Run(1.1f);
+        Assert.False(ui.actorContainer.activeSelf);
+        Assert.True(crosshair.activeSelf);
+        Assert.Equal(1, done);
+    }
+
+    [Fact]
+    public void Job14_Pause_EscapeTogglesAndRestartOrMenuWorkWhilePaused()
+    {
+        StartLevel(1);
+        Key(KeyCode.Escape);
+        Assert.True(Shown("PauseWindow"));
+        Assert.Equal(0f, Time.timeScale);
+        Key(KeyCode.Escape);
+        Assert.False(Shown("PauseWindow"));
+        Assert.Equal(1f, Time.timeScale);
+
+        Key(KeyCode.Escape);
+        Reports.Clear();
+        Click("Restart");
+        Run(1.2f);
+        Assert.Contains("scene: Main_Level_1", Reports);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("PauseWindow"));
+
+        Run(0.5f);
+        Key(KeyCode.Escape);
+        Click("Menu");
+        Run(1.2f);
+        Assert.Equal("Menu", Scene);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job15_GameOver_ShowsKillsDeathsTimeAndRestarts()
+    {
+        var player = StartLevel(1);
+        Run(2);
+        player.SetDamages(250);
+        Assert.True(player.IsDead);
+        var window = Find<UIEndLevel>("GameOverWindow");
+        Assert.True(window.container.activeSelf);
+        Assert.Equal("0/4", window.nbKills.text);
+        Assert.Equal("1", window.nbDeath.text);
+        Assert.Equal("00:02", window.totalTime.text);
+        Assert.Contains("sound: game_over", Reports);
+        Run(1.6f);
+        Click("Restart");
+        Run(1.2f);
+        Assert.Equal("Main_Level_1", Scene);
+        Assert.False(Find<UIEndLevel>("GameOverWindow").container.activeSelf);
+        Assert.Equal(100, UnityEngine.Object.FindObjectOfType<Player>().power);
+    }
+
+    [Fact]
+    public void Job16_LevelComplete_ExitShowsWinSavesStatsAndMenuOffersNextLevel()
+    {
+        StartLevel(1);
+        Pad(1, InputControlType.LeftStickY, 1, 7);
+        Run(1);
+        var window = Find<UIEndLevel>("WinWindow");
+        Assert.True(window.container.activeSelf);
+        Assert.Equal("0/4", window.nbKills.text);
+        Assert.Equal("E", window.rank.text);
+        var time = Find<TimeCounter>();
+        Assert.Equal(time.GetTime(), window.totalTime.text);
+        Assert.Equal(UIEndLevel.GetFinalScore(0, 300, time.GetElapsedTime()).ToString(), window.score.text);
+        var saved = File.ReadAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_PATH"));
+        Assert.Contains("NextAvailableLevel\\\":2", saved);
+        Assert.Contains("NbSessions\\\":1", saved);
+
+        // Drop the stats held in memory: the menu must read them back from the prefs.
+        SetStatic(typeof(PlayerStatsManager), "_loaded", false);
+        SetStatic(typeof(PlayerStatsManager), "_data", new PlayerStatsManager.PlayerData());
+        Run(1.6f);
+        Click("Menu");
+        Run(1.5f);
+        Assert.Equal("Menu", Scene);
+        var selector = Find<UILevelSelector>();
+        Assert.True(selector.gameObject.activeInHierarchy);
+        Assert.Equal(Translation.Get("level2.name"), selector.levelTitle.text);
+        Assert.True(selector.startLevel.interactable);
+    }
+
+    [Fact]
+    public void Job17_CameraViews_Action4CyclesFpsTpsCockpit()
+    {
+        var player = StartLevel(1);
+        var cam = Find<MixedCamera>();
+        var ui = Find<UICrosshair>().GetComponent<Image>();
+        GameObject Cross3D() => player.GetComponentsInChildren<Transform>(true).First(t => t.name == "Crosshair" && t.parent.gameObject.activeSelf).gameObject;
+        Assert.Equal(MixedCamera.CameraMode.FPS, cam.cameraMode);
+        Assert.False(cam.fullModel.activeSelf);
+        Assert.True(ui.enabled);
+
+        Pad(1, InputControlType.Action4);
+        Assert.Equal(MixedCamera.CameraMode.TPS, cam.cameraMode);
+        Assert.True(cam.fullModel.activeSelf && cam.pilotModel.activeSelf);
+        Assert.Null(cam.transform.parent);
+        Assert.False(ui.enabled);
+        Assert.True(Cross3D().activeSelf);
+        Pad(1, InputControlType.Action4);
+        Assert.Equal(MixedCamera.CameraMode.TPS, cam.cameraMode);
+
+        Run(0.7f);
+        Pad(1, InputControlType.Action4);
+        Assert.Equal(MixedCamera.CameraMode.Cockpit, cam.cameraMode);
+        Assert.True(cam.fullModel.activeSelf);
+        Assert.False(cam.pilotModel.activeSelf);
+        Assert.Equal(new Vector3(0, 0.15f, 0.8f), cam.fullModel.transform.localPosition);
+        Assert.True(ui.enabled);
+        Assert.False(Cross3D().activeSelf);
+
+        Run(0.7f);
+        Pad(1, InputControlType.Action4);
+        Assert.Equal(MixedCamera.CameraMode.FPS, cam.cameraMode);
+        Assert.False(cam.fullModel.activeSelf);
+        Assert.Equal(player.transform, cam.transform.parent);
+    }
+
+    static Player[] StartMatch(ushort frags)
+    {
+        Pads(2);
+        LevelManager.SetParam("MultiplayerSettings", new MultiplayerSettings
+        {
+            PlayerCount = 2, PlayerNames = new[] { "Player 1", "Player 2" }, InputNames = new[] { "Gamepad 1", "Gamepad 2" },
+            GameTime = 10, Frags = frags, Mode = MultiplayerGameMode.OneShot, SplitMethod = MultiplayerSettings.ScreenSplitMethod.Vertical
+        });
+        Load("Level_1");
+        Run(0.5f);
+        return UnityEngine.Object.FindObjectsOfType<Player>().OrderBy(p => p.PlayerIndex).ToArray();
+    }
+
+    /// <summary>Puts player 2 8 m ahead of player 1, who fires once.</summary>
+    static void Shoot(Player[] players)
+    {
+        players[1].transform.position = players[0].transform.position + players[0].transform.forward * 8;
+        Pad(1, InputControlType.Action1);
+        Run(0.5f);
+    }
+
+    [Fact]
+    public void Job18_MultiplayerMatch_SpawnsHudsCountsFragsEndsAtLimitAndExits()
+    {
+        var players = StartMatch(1);
+        Assert.Equal(new[] { "Player 1", "Player 2" }, players.Select(p => p.name));
+        Assert.Equal(Go("Multiplayer_SpawnPoints").transform.GetChild(1).position, players[1].transform.position);
+        Assert.Equal(new Rect(0.5f, 0, 0.5f, 1), players[1].GetComponentInChildren<Camera>().rect);
+        var huds = new[] { Go("Player_Canvas_0"), Go("Player_Canvas_1") };
+        Assert.All(huds, h => Assert.True(h.GetComponentInChildren<UIMultiplayerStats>().container.activeSelf));
+        Assert.Null(Go("Player Canvas"));
+
+        Shoot(players);
+        Assert.True(players[1].IsDead);
+        Assert.Equal("1", Text(huds[0].transform, "Frags"));
+        Assert.Equal("1", Text(huds[1].transform, "Deaths"));
+        var end = Find<UIEndMultiplayer>();
+        Assert.True(end.container.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        var rows = end.gridLayout.GetComponentsInChildren<UIMultiplayerEndItem>();
+        Assert.Equal(new[] { "Player 1", "Player 2" }, rows.Select(r => r.playerName.text));
+        Assert.Equal(new[] { "1", "0" }, rows.Select(r => r.playerFrags.text));
+        Assert.Equal(new[] { "0", "1" }, rows.Select(r => r.playerDeaths.text));
+        Assert.Equal(new[] { "S", "A" }, rows.Select(r => r.playerRank.text));
+        Assert.Equal("best_score", rows[0].GetComponent<Image>().sprite.name);
+        Assert.Equal("OneShot", end.gameMode.text);
+
+        Click("Exit");
+        Run(1.2f);
+        Assert.Equal("Menu", Scene);
+        Assert.True(Find<UIMultiplayerMenu>().gameObject.activeInHierarchy);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void Rule_OneShotKillsWithEveryBullet()
+    {
+        var players = StartMatch(0);
+        Shoot(players);
+        Assert.True(players[1].IsDead);
+        Run(1.5f);
+        Assert.False(players[1].IsDead);
+        Shoot(players);
+        Assert.True(players[1].IsDead, "a reused pooled bullet does normal damage: shield " + players[1].shield);
+    }
+
+    [Fact]
+    public void Job19_Tutorial_ScenariosRunInOrderAndEndZoneCompletes()
+    {
+        var seen = new List<string>();
+        Messenger.Register("ui.message.show", m => seen.Add(m.Message));
+        StartLevel(0);
+        var movement = Find<MovementScenario>();
+        Run(1);
+        Assert.Equal("Welcome, pilot.", Find<UIMessageDisplayer>().actorMessage.text);
+        for (int i = 0; i < 80 && !seen.Contains("tutorial.movements.message4"); i++) Run(0.5f);
+        var order = new[] { "begin.message0", "begin.message1", "begin.message2", "begin.message3", "movements.message0",
+            "movements.message1", "movements.message2", "movements.message3", "movements.message4" };
+        Assert.Equal(order.Select(k => "tutorial." + k), seen);
+        Assert.Equal(MovementScenario.MovementStep.Translation, Field<MovementScenario.MovementStep>(movement, "_step"));
+
+        Pad(1, InputControlType.LeftStickX, -1, 2);
+        Run(1);
+        Assert.True(Find<UIEndLevel>("WinWindow").container.activeSelf);
+        Assert.Equal(1, Find<PlayerStatsManager>().NextAvailableLevel);
+    }
+
+    [Fact]
+    public void Job20_CheatCode_MarsRestoresPowerAndShieldWithMessageAndSound()
+    {
+        var player = StartLevel(1);
+        player.SetDamages(150);
+        Assert.True(player.power <= 50);
+        foreach (var k in new[] { KeyCode.M, KeyCode.A, KeyCode.R, KeyCode.S }) Key(k);
+        Assert.Equal((100, 100), (player.power, player.shield));
+        var cheat = Find<UICheatcode>();
+        Assert.Equal("Power and shield restored", Text(cheat, "Description"));
+        Assert.True(cheat.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Contains("sound: cheat", Reports);
+        Run(2.6f);
+        Assert.False(cheat.transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Rule_EndLevelRankThresholdsAndFinalScore()
+    {
+        StartLevel(1);
+        var window = Find<UIEndLevel>("WinWindow");
+        foreach (var (killed, enemies, rank) in new[] { (4, 4, "A"), (4, 5, "B"), (3, 4, "C"), (2, 4, "D"), (1, 4, "E"), (0, 0, "E") })
+        {
+            Player.NumberOfEnemies = enemies;
+            Player.NumberKilled = killed;
+            Messenger.Notify("player.win");
+            Assert.Equal(rank, window.rank.text);
+        }
+        Assert.Equal(900, UIEndLevel.GetFinalScore(0.5f, 300, 120));
+        Assert.Equal(2000, UIEndLevel.GetFinalScore(1, 300, 0));
+        Assert.Equal(500, UIEndLevel.GetFinalScore(0, 300, 450));
+    }
+
+    [Fact]
+    public void Rule_MultiplayerModeFragLimitTimeLimitRanksAndBestPlayer()
+    {
+        BasicMessage done = null;
+        Messenger.Register("Multiplayer.GameDone", m => done = m);
+        MultiplayerMode Mode(float time, ushort frags)
+        {
+            var mode = new GameObject("Mode").AddComponent<MultiplayerMode>();
+            mode.SetGameMode(MultiplayerGameMode.Deathmatch, time, frags, 3);
+            mode.SetPlayers(new[] { new GameObject("A").transform, new GameObject("B").transform, new GameObject("C").transform });
+            return mode;
+        }
+        var a = Mode(0, 3);
+        foreach (var i in new[] { 1, 0, 1 }) a.AddFrag(i);
+        a.AddDeath(2);
+        StandIn.Step();
+        Assert.Null(done);
+        a.AddFrag(1);
+        StandIn.Step();
+        var m1 = Assert.IsType<MultiplayerDoneMessage>(done);
+        Assert.Equal(new ushort[] { 1, 3, 0 }, m1.Frags);
+        Assert.Equal(new ushort[] { 0, 0, 1 }, m1.Deaths);
+        Assert.Equal(new ushort[] { 2, 0, 3 }, m1.Ranks);
+        Assert.Equal(1, m1.BestPlayer);
+        Assert.Equal("", m1.GameTime);
+        Assert.Equal(0f, Time.timeScale);
+        a.AddFrag(0);
+        done = null;
+        StandIn.Step();
+        Assert.Null(done);
+        UnityEngine.Object.Destroy(a.gameObject);
+        StandIn.Step();
+        Assert.Equal(1f, Time.timeScale);
+
+        var clock = new GameObject("Clock", typeof(RectTransform), typeof(Text)).AddComponent<TimeCounter>();
+        var b = Mode(1, 0);
+        clock.TimeAttackMode = false; // what SCGame.SetGameMode does for a level that is not time attack
+        b.AddFrag(2);
+        b.AddFrag(0);
+        b.AddFrag(2);
+        Run(59.9f);
+        Assert.Null(done);
+        Run(0.2f);
+        var m2 = Assert.IsType<MultiplayerDoneMessage>(done);
+        Assert.Equal(new ushort[] { 1, 2, 0 }, m2.Ranks);
+        Assert.Equal(2, m2.BestPlayer);
+        Assert.Equal("01:00", m2.GameTime);
+    }
+
+    [Fact]
+    public void Rule_PlayerStatsNeverLowerProgressAndUnlockTrophies()
+    {
+        var player = StartLevel(2);
+        var stats = Find<PlayerStatsManager>();
+        var data = (PlayerStatsManager.PlayerData)Static(typeof(PlayerStatsManager), "_data");
+        data.NextAvailableLevel = 5;
+        data.TotalKills = 40;
+        Player.NumberKilled = 9;
+        Assert.Empty(data.Trophies);
+        Player.NumberKilled = 10;
+        Assert.Equal(new[] { GameTrophy.Kill50 }, data.Trophies);
+        player.SetDamages(1000);
+        stats.UpdateStats(700);
+        Assert.Equal(5, stats.NextAvailableLevel);
+        Assert.Equal(50, data.TotalKills);
+        Assert.Equal(1, data.NbDeaths);
+        Assert.Equal(new[] { GameTrophy.Kill50, GameTrophy.FinishALevel }, data.Trophies);
+
+        data.NextAvailableLevel = 1;
+        data.TotalKills = 0;
+        data.Trophies.Clear();
+        Load("Main_Level_2");
+        Run(0.2f);
+        stats = Find<PlayerStatsManager>();
+        Player.NumberKilled = 15;
+        stats.UpdateStats(300);
+        Assert.Equal(3, stats.NextAvailableLevel);
+        Assert.Equal(700, data.HighScore);
+        Assert.Equal(new[] { GameTrophy.Kill15, GameTrophy.FinishALevel, GameTrophy.FinishALevelWODie }, data.Trophies);
+        data.TotalKills = 200;
+        Player.NumberKilled = 50;
+        Assert.Contains(GameTrophy.Kill250, data.Trophies);
+        Assert.DoesNotContain(GameTrophy.Kill50, data.Trophies);
+    }
+
+    [Fact]
+    public void Rule_CheatCodeWrongKeyRestartsAndDestroyAfterUnlock()
+    {
+        int runs = 0;
+        CheatCode Code(bool destroy)
+        {
+            var c = new GameObject("Cheat").AddComponent<CheatCode>();
+            c.Code = new[] { "A", "B" };
+            c.SuccessCallback = () => runs++;
+            c.DestroyAfterUnlock = destroy;
+            return c;
+        }
+        var keep = Code(false);
+        foreach (var k in new[] { KeyCode.A, KeyCode.A, KeyCode.B, KeyCode.B }) Key(k);
+        Assert.Equal(0, runs);
+        Key(KeyCode.A); Key(KeyCode.B);
+        Assert.Equal(1, runs);
+        Key(KeyCode.A); Key(KeyCode.B);
+        Assert.Equal(2, runs);
+        UnityEngine.Object.Destroy(keep);
+
+        var once = Code(true);
+        Key(KeyCode.A); Key(KeyCode.B);
+        Assert.Equal(3, runs);
+        Assert.True(once == null);
+        Key(KeyCode.A); Key(KeyCode.B);
+        Assert.Equal(3, runs);
+    }
+
+    [Fact]
+    public void Rule_TimeCounterShowsElapsedOrTimeLeftAndCompletesOnce()
+    {
+        TimeCounter Clock()
+        {
+            var go = new GameObject("Clock", typeof(RectTransform), typeof(Text));
+            return go.AddComponent<TimeCounter>();
+        }
+        var elapsed = Clock();
+        var attack = Clock();
+        Scenes.Set(attack, "_maxTime", 70f);
+        attack.TimeAttackMode = true;
+        int completed = 0;
+        attack.TimerCompleted += (s, e) => completed++;
+        elapsed.TimerCompleted += (s, e) => completed += 100;
+        Run(65.5f);
+        Assert.Equal("01:05", elapsed.GetComponent<Text>().text);
+        Assert.Equal("00:04", attack.GetComponent<Text>().text);
+        Assert.Equal(0, completed);
+        Run(5);
+        Assert.Equal(1, completed);
+        Run(2);
+        Assert.Equal(1, completed);
+        Assert.Equal("00:00", attack.GetComponent<Text>().text);
+        Assert.Equal("01:12", attack.GetTime());
+    }
+}
