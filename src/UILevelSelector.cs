@@ -149,7 +149,7 @@ public sealed class UILevelSelector : UIMenuPanel
         else
         {
             // Levels up to and including the next available index can be started; later ones are
-            // shown but locked.
+            // shown but locked, as are levels a Shareware build does not authorize.
             var isAvailable = _cursor <= _nextAvailableLevel && GameVersion.IsLevelAuthorized(_cursor);
             levelDescription.text = levels[_cursor].GetDescription();
             levelDisabledMessage.text = string.Empty;
