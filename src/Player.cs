@@ -25,6 +25,8 @@ public sealed class Player : BasePlayer
     private bool _canShoot = true;
     private bool _multiplayer;
     private bool _levelCompleted;
+    private bool _checkpointReached;
+    private Vector3 _waypoint;
 
     #endregion Fields
 
@@ -56,9 +58,17 @@ public sealed class Player : BasePlayer
     public int PlayerIndex { get; private set; }
 
     /// <summary>
-    /// The last checkpoint reached.
+    /// The last checkpoint reached; once set, a single-player death respawns the ship there.
     /// </summary>
-    public Vector3 Waypoint { get; set; }
+    public Vector3 Waypoint
+    {
+        get { return _waypoint; }
+        set
+        {
+            _waypoint = value;
+            _checkpointReached = true;
+        }
+    }
 
     public bool CanShoot
     {
@@ -233,7 +243,7 @@ public sealed class Player : BasePlayer
 
     /// <summary>
     /// In multiplayer the frag and death are counted by the bullet, which reads IsDead after the
-    /// hit, so the respawn waits.
+    /// hit, so the respawn waits. In single player the game ends unless a checkpoint was reached.
     /// </summary>
     protected override void Kill()
     {
@@ -246,20 +256,37 @@ public sealed class Player : BasePlayer
         else
         {
             NumberOfDeath++;
-            Messenger.Notify("player.dead");
+
+            if (_checkpointReached)
+            {
+                Invoke("Die", RespawnDelay);
+            }
+            else
+            {
+                Messenger.Notify("player.dead");
+            }
         }
     }
 
     /// <summary>
-    /// Multiplayer respawn at a random multiplayer spawn point, with full power and shield.
+    /// Respawn with full power and shield: in multiplayer at a random multiplayer spawn point,
+    /// in single player at the last checkpoint.
     /// </summary>
     protected override void Die()
     {
-        Transform spawnPoints = GameObject.Find("Multiplayer_SpawnPoints").transform;
-        Transform spawnPoint = spawnPoints.GetChild(Random.Range(0, spawnPoints.childCount));
+        if (_multiplayer)
+        {
+            Transform spawnPoints = GameObject.Find("Multiplayer_SpawnPoints").transform;
+            Transform spawnPoint = spawnPoints.GetChild(Random.Range(0, spawnPoints.childCount));
 
-        transform.position = spawnPoint.position;
-        transform.rotation = spawnPoint.rotation;
+            transform.position = spawnPoint.position;
+            transform.rotation = spawnPoint.rotation;
+        }
+        else
+        {
+            transform.position = Waypoint;
+        }
+
         GetComponent<Rigidbody>().velocity = Vector3.zero;
 
         power = 100;

@@ -21,9 +21,5 @@ public sealed class UIPlayerIndexSetting : MonoBehaviour
         {
             components[i].SetPlayerIndex(index);
         }
-
-        // Removes only this component once the index is handed out, so calling this a second time
-        // on the same instance is not possible.
-        Destroy(this);
     }
 }

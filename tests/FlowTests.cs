@@ -203,6 +203,7 @@ public class FlowTests : GameTest
         Assert.Equal("1", Text(huds[1].transform, "Deaths"));
         var end = Find<UIEndMultiplayer>();
         Assert.True(end.container.activeSelf);
+        Assert.All(huds, h => Assert.False(h.activeSelf));
         Assert.Equal(0f, Time.timeScale);
         var rows = end.gridLayout.GetComponentsInChildren<UIMultiplayerEndItem>();
         Assert.Equal(new[] { "Player 1", "Player 2" }, rows.Select(r => r.playerName.text));
@@ -335,39 +336,41 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Rule_PlayerStatsNeverLowerProgressAndUnlockTrophies()
+    public void Rule_CheckpointRespawnCountsDeathAndStatsNeverLowerProgress()
     {
-        var player = StartLevel(2);
-        var stats = Find<PlayerStatsManager>();
+        StartLevel(1).SetDamages(1000);
+        Assert.True(Shown("GameOverWindow"));
+        Click("Restart");
+        Run(1.2f);
+        var player = UnityEngine.Object.FindObjectOfType<Player>();
+        Find<MarsExtraction.AI.AITurretAgent>().StopActivity();
         var data = (PlayerStatsManager.PlayerData)Static(typeof(PlayerStatsManager), "_data");
-        data.NextAvailableLevel = 5;
-        data.TotalKills = 40;
-        Player.NumberKilled = 9;
-        Assert.Empty(data.Trophies);
+        (data.NextAvailableLevel, data.HighScore, data.TotalKills) = (5, 9999, 40);
         Player.NumberKilled = 10;
         Assert.Equal(new[] { GameTrophy.Kill50 }, data.Trophies);
-        player.SetDamages(1000);
-        stats.UpdateStats(700);
-        Assert.Equal(5, stats.NextAvailableLevel);
-        Assert.Equal(50, data.TotalKills);
-        Assert.Equal(1, data.NbDeaths);
-        Assert.Equal(new[] { GameTrophy.Kill50, GameTrophy.FinishALevel }, data.Trophies);
 
-        data.NextAvailableLevel = 1;
-        data.TotalKills = 0;
-        data.Trophies.Clear();
-        Load("Main_Level_2");
+        player.transform.position = new Vector3(-20, 0, 0);
+        Run(0.5f);
+        player.SetDamages(1000);
+        Run(1.4f);
+        Assert.True(player.IsDead);
+        player.transform.position = new Vector3(5, 0, 5);
         Run(0.2f);
-        stats = Find<PlayerStatsManager>();
-        Player.NumberKilled = 15;
-        stats.UpdateStats(300);
-        Assert.Equal(3, stats.NextAvailableLevel);
-        Assert.Equal(700, data.HighScore);
-        Assert.Equal(new[] { GameTrophy.Kill15, GameTrophy.FinishALevel, GameTrophy.FinishALevelWODie }, data.Trophies);
-        data.TotalKills = 200;
-        Player.NumberKilled = 50;
-        Assert.Contains(GameTrophy.Kill250, data.Trophies);
-        Assert.DoesNotContain(GameTrophy.Kill50, data.Trophies);
+        Assert.False(Shown("GameOverWindow"));
+        Assert.Equal((new Vector3(-20, 0, 0), 100, 100), (player.transform.position, player.power, player.shield));
+        var status = Find<UIPlayerStatus>();
+        Assert.Equal((1f, 1f), (Field<Image>(status, "_powerValue").fillAmount, Field<Image>(status, "_shieldValue").fillAmount));
+
+        player.transform.position = new Vector3(0, 0, 48);
+        Pad(1, InputControlType.LeftStickY, 1, 3);
+        Assert.Equal("1", Find<UIEndLevel>("WinWindow").nbDeath.text);
+        Assert.Equal((5, 9999, 50, 1), (data.NextAvailableLevel, data.HighScore, data.TotalKills, data.NbDeaths));
+        Assert.Contains("NbDeaths\\\":1", File.ReadAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")));
+        Assert.Equal(new[] { GameTrophy.Kill50, GameTrophy.FinishALevel }, data.Trophies);
+        Click("Restart");
+        Run(1.2f);
+        Pad(1, InputControlType.LeftStickY, 1, 7);
+        Assert.Equal(new[] { GameTrophy.Kill50, GameTrophy.FinishALevel, GameTrophy.FinishALevelWODie }, data.Trophies);
     }
 
     [Fact]

@@ -122,8 +122,13 @@ public class GameplayTests : GameTest
         Assert.Equal(p.shield / 100f, Bar("_shieldValue"), 3);
         Fire();
         Run(0.5f);
-        Assert.True(Find<Enemy>("Turret").power < 50);
+        var turret = Find<Enemy>("Turret");
+        Assert.True(turret.power < 50);
+        GameObject.Find("Enemies").AddComponent<Zennetix.Toolbox.Graphics.SimpleOclusionCulling>();
         Fire();
+        for (int i = 0; i < 60 && !turret.IsDead; i++) StandIn.Step();
+        StandIn.Step();
+        Assert.All(turret.GetComponentsInChildren<Renderer>(true), r => Assert.False(r.enabled));
         Run(1);
         Assert.Contains("sound: enemy_die", Reports);
         Assert.Equal(1, Player.NumberKilled);
@@ -212,7 +217,7 @@ public class GameplayTests : GameTest
         StandIn.Step();
         Assert.Equal(shield - 20, p.shield);
         Assert.Contains("sound: electric_hit", Reports);
-        Assert.True(p.GetComponent<Rigidbody>().velocity.x < -100);
+        Assert.True(p.GetComponent<Rigidbody>().velocity.x > 100);
     }
 
     [Fact]
@@ -296,11 +301,13 @@ public class GameplayTests : GameTest
     {
         var p = StartLevel(1);
         Arms(p).AddWeapon(WeaponType.Blaster);
+        StandIn.Step();
         var blaster = Arms(p).WeaponStore[1];
         var bs = blaster.GetComponent<BulletSystem>();
         Assert.False(blaster.AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 10, WeaponType.Rocket)));
         Assert.Equal(30, bs.Size);
         Assert.True(blaster.AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 25, WeaponType.Blaster)));
+        Assert.Equal(1f, Bar("_weaponValue"));
         Assert.True(blaster.AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 10, WeaponType.Blaster)));
         Assert.Equal(65, bs.Size);
         Assert.False(blaster.AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 10, WeaponType.Blaster)));
@@ -311,7 +318,11 @@ public class GameplayTests : GameTest
     public void Rule_WeaponManagerAddsRefusesDuplicateAndWraps()
     {
         var arms = Arms(StartLevel(1));
+        arms.Shoot();
+        Run(2.5f);
         Assert.True(arms.AddWeapon(WeaponType.Blaster));
+        Run(0.2f);
+        Assert.Equal(0.5f, Bar("_weaponValue"), 3);
         Assert.False(arms.AddWeapon(WeaponType.Blaster));
         Assert.True(arms.AddWeapon(WeaponType.Rocket));
         StandIn.Step();
@@ -359,6 +370,8 @@ public class GameplayTests : GameTest
         Messenger.Notify("door.lock", "AutoDoor");
         Assert.True(auto.isLocked);
         Assert.Single(Reports, "sound: door_lock");
+        Put(p, 20, 0);
+        Assert.False(Opened("AutoDoor"));
         Assert.False(Find<Door>("KeyDoor").isLocked);
         Messenger.Notify("door.unlock", "LockedDoor");
         Assert.True(Opened("LockedDoor"));

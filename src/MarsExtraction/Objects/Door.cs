@@ -179,6 +179,7 @@ namespace MarsExtraction.Objects
             }
             
             isLocked = locked;
+            base.SetLocked( locked );
 
             // With unlockOpenClose, locking closes and unlocking opens the door; otherwise only
             // the lock or unlock sound plays.

@@ -59,9 +59,9 @@ namespace MarsExtraction.Objects
 
                 if (rbody)
                 {
-                    // The direction runs from the player toward this object. Scaling by mass makes
+                    // The direction runs from this object toward the player. Scaling by mass makes
                     // the velocity change equal strength whatever the mass: 250 gives 250 units/s.
-                    var direction = transform.position - _basePlayer.transform.position;
+                    var direction = _basePlayer.transform.position - transform.position;
                     rbody.AddForce(direction.normalized * strength * rbody.mass, ForceMode.Impulse);
                 }
 

@@ -152,6 +152,7 @@ namespace MarsExtraction.Systems.Weapons
             if(canAdd)
             {
                 m_bulletSystem.Size += ammo.value;
+                UpdateUI();
             }
 
             return canAdd;

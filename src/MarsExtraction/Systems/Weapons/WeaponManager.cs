@@ -194,8 +194,9 @@ namespace MarsExtraction.Systems.Weapons
             {
                 _weaponStore[index].gameObject.SetActive(true);
                 _activeWeapons.Add(_weaponStore[index]);
-                // The new weapon becomes the active one without deselecting the old one, and its
-                // selection is deferred by InitializeFirstWeapon.
+                // The old weapon is deselected; the new one's selection is deferred by
+                // InitializeFirstWeapon.
+                if (_activeWeapon > -1) ActiveWeapon.Select(false);
                 _activeWeapon = _activeWeapons.IndexOf(_weaponStore[index]);
 
                 StartCoroutine(InitializeFirstWeapon());

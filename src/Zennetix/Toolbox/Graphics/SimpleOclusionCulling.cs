@@ -8,12 +8,14 @@ namespace Zennetix.Toolbox.Graphics
 	public sealed class SimpleOclusionCulling : MonoBehaviour
 	{
 		private Renderer[] _renderers;
+		private bool[] _far;
 
 		public float distance = 300f;
 
 		private void Start()
 		{
 			_renderers = GetComponentsInChildren<Renderer>(true);
+			_far = new bool[_renderers.Length];
 		}
 
 		private void Update()
@@ -25,12 +27,16 @@ namespace Zennetix.Toolbox.Graphics
 				return;
 			}
 
-			foreach (var renderer in _renderers)
+			for (int i = 0; i < _renderers.Length; i++)
 			{
-				// Destroyed renderers compare equal to null.
-				if (renderer != null)
+				var renderer = _renderers[i];
+
+				// Destroyed renderers compare equal to null. A renderer is switched only when it crosses
+				// the limit, so one the game hid nearby stays hidden.
+				if (renderer != null && _far[i] != Vector3.Distance(renderer.transform.position, camera.transform.position) >= distance)
 				{
-					renderer.enabled = Vector3.Distance(renderer.transform.position, camera.transform.position) < distance;
+					_far[i] = !_far[i];
+					renderer.enabled = !_far[i];
 				}
 			}
 		}
