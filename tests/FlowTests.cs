@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using InControl;
 using MarsExtraction.Game.Multiplayer;
-using MarsExtraction.Tutorial;
 using MarsExtraction.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -234,21 +233,58 @@ public class FlowTests : GameTest
     [Fact]
     public void Job19_Tutorial_ScenariosRunInOrderAndEndZoneCompletes()
     {
-        var seen = new List<string>();
-        Messenger.Register("ui.message.show", m => seen.Add(m.Message));
-        StartLevel(0);
-        var movement = Find<MovementScenario>();
-        Run(1);
-        Assert.Equal("Welcome, pilot.", Find<UIMessageDisplayer>().actorMessage.text);
-        for (int i = 0; i < 80 && !seen.Contains("tutorial.movements.message4"); i++) Run(0.5f);
-        var order = new[] { "begin.message0", "begin.message1", "begin.message2", "begin.message3", "movements.message0",
-            "movements.message1", "movements.message2", "movements.message3", "movements.message4" };
-        Assert.Equal(order.Select(k => "tutorial." + k), seen);
-        Assert.Equal(MovementScenario.MovementStep.Translation, Field<MovementScenario.MovementStep>(movement, "_step"));
+        // The tutorial's messages as shown and its success/failure sounds, in order.
+        Messenger.Register("ui.message.show", m => Reports.Add(m.Message));
+        string[] Log() => Reports.Where(r => r.StartsWith("tutorial.") || r.StartsWith("sound: tutorial_"))
+            .Select(r => r.Replace("sound: tutorial_", "").Replace("tutorial.", "")).ToArray();
+        var p = StartLevel(0);
+        var win = Find<UIEndLevel>("WinWindow").container;
+        void Until(string key) { for (int i = 0; i < 60 && !Log().Contains(key); i++) Run(0.5f); Assert.Contains(key, Log()); }
+        void Put(float x, float z) { p.GetComponent<Rigidbody>().velocity = Vector3.zero; p.transform.position = new Vector3(x, 0, z); Run(0.1f); }
+        // Nothing moves on until the player acts; then the next step's first message shows.
+        void Gate(string next, Action act) { Run(4); Assert.DoesNotContain(next, Log()); act(); Until(next); }
+        void Fire() { Pad(1, InputControlType.Action1); Run(1); }
 
+        Until("movements.message4");
         Pad(1, InputControlType.LeftStickX, -1, 2);
         Run(1);
-        Assert.True(Find<UIEndLevel>("WinWindow").container.activeSelf);
+        Assert.False(win.activeSelf);
+        Until("weapons.message0");
+        Assert.Equal(new[] { "begin.message0", "begin.message1", "begin.message2", "begin.message3", "movements.message0",
+            "movements.message1", "movements.message2", "movements.message3", "movements.message4", "success", "movements.message5",
+            "movements.message6", "movements.message7", "movements.message8", "movements.message4", "success", "weapons.message0" }, Log());
+        Until("weapons.message2");
+        Gate("weapons.message3", () => { Put(-30, 10); Put(-30, 15); });
+        Until("weapons.message5");
+        Gate("weapons.message6", () => Put(-30, 20));
+        Gate("weapons.message7", () => { Fire(); Put(-35, 20); Fire(); Put(-25, 20); Fire(); });
+
+        Until("fly.message2");
+        Put(-60, 25);
+        Put(-60, 19);
+        Run(2.5f);
+        Assert.Equal(new[] { "fly.message2", "fly.error", "failure" }, Log().TakeLast(3));
+        Assert.Contains("Wrong ring!", Texts());
+        Gate("fly.message3", () => { Put(-60, 5); Put(-60, 10); Run(1); Put(-60, 20); Run(1); Put(-60, 30); });
+
+        Until("ennemies.message0");
+        Run(2);
+        Assert.Contains("Enemies are coming.", Texts());
+        Until("ennemies.message2");
+        Pad(1, InputControlType.Action3);
+        Pad(1, InputControlType.Action3);
+        Put(-90, 2);
+        Gate("ennemies.message3", Fire);
+        Gate("ennemies.message4", Fire);
+        Run(3);
+        Fire();
+        Until("ennemies.message5");
+        Until("end.message0");
+        Assert.False(win.activeSelf);
+        Put(-120, 0);
+        Run(1);
+        Assert.True(win.activeSelf);
+        Assert.Equal("3/3", Text(win.transform, "Kills"));
         Assert.Equal(1, Find<PlayerStatsManager>().NextAvailableLevel);
     }
 

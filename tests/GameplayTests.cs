@@ -130,15 +130,29 @@ public class GameplayTests : GameTest
         Assert.True(Gone("Turret"));
         Assert.True(Opened("LockedDoor"));
         Assert.Contains(Object.FindObjectsOfType<Bonus>(), b => b.bonusType == Bonus.BonusType.Key && b.value == 1);
+
+        var boss = Find<Enemy>("Boss");
+        Put(p, 0, -88);
+        p.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Run(0.8f);
+        Assert.Contains("sound: boss_missile", Reports);
+        Assert.Equal((100, 100), (boss.power, boss.shield));
+        Fire();
+        Run(0.5f);
+        Assert.True(boss.shield < 100);
     }
 
     [Fact]
     public void Job10_EnemyAI_TurretShootsWalkerChasesKamikazeRams()
     {
+        int Shots() => Reports.Count(r => r == "sound: enemy_shot");
         var p = StartLevel(1);
         var head = Field<Transform>(Find<AITurretAgent>(), "m_headTransform");
         Assert.True(Vector3.Angle(head.forward, p.transform.position - head.position) < 5);
         Assert.Contains("sound: enemy_shot", Reports);
+        Run(11);
+        Assert.True(Shots() > 10);
+        p.power = p.shield = 100; // back to full for the kamikaze's hit
 
         var walker = Find<Enemy>("Walker").transform;
         Put(p, 100, -4);
@@ -151,6 +165,14 @@ public class GameplayTests : GameTest
         Run(3);
         Assert.True(kamikaze.IsDead);
         Assert.True(p.shield < shield);
+
+        Put(p, 100, -12);
+        Fire();
+        Run(5);
+        int shots = Shots();
+        Run(3);
+        Assert.True(Shots() - shots > 1);
+        Assert.True((walker.position - p.transform.position).magnitude < 10);
     }
 
     [Fact]

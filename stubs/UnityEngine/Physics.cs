@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (UnityEngine): rigidbodies integrated with gravity, drag and constraints; box and
-// sphere colliders as axis-aligned boxes that report trigger/collision contacts; rays against those boxes.
+// sphere colliders as axis-aligned boxes that report trigger/collision contacts; rays against those boxes, trigger
+// colliders left out (as Unity with "Queries Hit Triggers" off).
 // No collision response (bodies pass through each other), no friction, no real shapes.
 using System;
 using System.Collections.Generic;
@@ -182,7 +183,7 @@ namespace UnityEngine
             float best = maxDistance;
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled) continue;
+                if (!c.enabled || c.isTrigger) continue;
                 var b = c.bounds;
                 if (b.Contains(origin)) continue;
                 Vector3 lo = b.min, hi = b.max;

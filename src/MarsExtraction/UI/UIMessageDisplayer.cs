@@ -99,6 +99,7 @@ namespace MarsExtraction.UI
 
                 // Reset
                 actorMessage.text = string.Empty;
+                CancelInvoke("HideActorMessage");
 
                 actorTWEffect.Begin(message);
                 actorContainer.SetActive(true);
@@ -109,8 +110,9 @@ namespace MarsExtraction.UI
                 messageText.text = message;
                 messageContainer.SetActive(true);
 
-                // Plain messages hide after time seconds; a new message does not cancel earlier
-                // pending hides.
+                // Plain messages hide after time seconds; a new message cancels the earlier pending
+                // hide.
+                CancelInvoke("HideMessage");
                 Invoke("HideMessage", time);
             }
 
