@@ -6,7 +6,7 @@ using InControl;
 using UnityEngine;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static bool _quit;
 
@@ -81,14 +81,16 @@ static class Program
 
     static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-    static string Show()
+    /// <summary>What the show command prints.</summary>
+    public static string Show()
     {
         var lines = UnityEngine.Object.FindObjectsOfType<Text>()
             .Where(t => t.enabled && t.gameObject.activeInHierarchy && t.text != string.Empty)
             .Select(t => Path(t.transform) + ": " + t.text.Replace("\n", " "))
             .Concat(UnityEngine.Object.FindObjectsOfType<Image>()
                 .Where(i => i.enabled && i.gameObject.activeInHierarchy && i.fillAmount < 1)
-                .Select(i => Path(i.transform) + ": fill " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)));
+                .Select(i => Path(i.transform) + ": fill " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)))
+            .Concat(UnityEngine.Object.FindObjectsOfType<MixedCamera>().Where(c => c.isActiveAndEnabled).Select(c => Path(c.fullModel.transform.parent) + "/" + c.name + ": view " + c.cameraMode));
         return "[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "]\n" + string.Join("\n", lines);
     }
 }

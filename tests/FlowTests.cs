@@ -135,23 +135,24 @@ public class FlowTests : GameTest
         var player = StartLevel(1);
         var cam = Find<MixedCamera>();
         var ui = Find<UICrosshair>().GetComponent<Image>();
+        string View() => Program.Show().Split('\n').Single(l => l.Contains(": view "));
         GameObject Cross3D() => player.GetComponentsInChildren<Transform>(true).First(t => t.name == "Crosshair" && t.parent.gameObject.activeSelf).gameObject;
-        Assert.Equal(MixedCamera.CameraMode.FPS, cam.cameraMode);
+        Assert.Equal("Player/Camera: view FPS", View());
         Assert.False(cam.fullModel.activeSelf);
         Assert.True(ui.enabled);
 
         Pad(1, InputControlType.Action4);
-        Assert.Equal(MixedCamera.CameraMode.TPS, cam.cameraMode);
+        Assert.Equal("Player/Camera: view TPS", View());
         Assert.True(cam.fullModel.activeSelf && cam.pilotModel.activeSelf);
         Assert.Null(cam.transform.parent);
         Assert.False(ui.enabled);
         Assert.True(Cross3D().activeSelf);
         Pad(1, InputControlType.Action4);
-        Assert.Equal(MixedCamera.CameraMode.TPS, cam.cameraMode);
+        Assert.Equal("Player/Camera: view TPS", View());
 
         Run(0.7f);
         Pad(1, InputControlType.Action4);
-        Assert.Equal(MixedCamera.CameraMode.Cockpit, cam.cameraMode);
+        Assert.Equal("Player/Camera: view Cockpit", View());
         Assert.True(cam.fullModel.activeSelf);
         Assert.False(cam.pilotModel.activeSelf);
         Assert.Equal(new Vector3(0, 0.15f, 0.8f), cam.fullModel.transform.localPosition);
@@ -160,7 +161,7 @@ public class FlowTests : GameTest
 
         Run(0.7f);
         Pad(1, InputControlType.Action4);
-        Assert.Equal(MixedCamera.CameraMode.FPS, cam.cameraMode);
+        Assert.Equal("Player/Camera: view FPS", View());
         Assert.False(cam.fullModel.activeSelf);
         Assert.Equal(player.transform, cam.transform.parent);
     }

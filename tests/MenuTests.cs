@@ -15,7 +15,6 @@ using B = GameVersion.BuildType;
 
 public class MenuTests : GameTest
 {
-    static void Flag(string name, object value) => typeof(GameVersion).GetProperty(name).SetValue(null, value);
     static string T(string name) => Find<Text>(name).text;
 
     static void NewProcess()
@@ -23,6 +22,8 @@ public class MenuTests : GameTest
         StandIn.Reset();
         SetStatic(typeof(GamePrefs), "_loaded", false);
         GamePrefs.settings = new GameSettings();
+        SetStatic(typeof(PlayerStatsManager), "_loaded", false);
+        SetStatic(typeof(PlayerStatsManager), "_data", new PlayerStatsManager.PlayerData());
     }
 
     [Fact]
@@ -224,8 +225,13 @@ public class MenuTests : GameTest
         Assert.True(GamePrefs.settings.CardboardEnabled);
         Assert.True(GameVRSettings.VRModeEnabled());
         Assert.True(Find<SCMenu>().multiButton == null);
-        StartLevel(1);
         var canvas = UIHelper.GetCanvas();
+        Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
+        Assert.Equal(new Vector2(1024, 600), ((RectTransform)canvas.transform).rect.size);
+        Assert.Null(GameObject.Find("Main Camera"));
+        Assert.NotNull(GameObject.Find("CardboardSpectator(Clone)"));
+        StartLevel(1);
+        canvas = UIHelper.GetCanvas();
         Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
         Assert.Same(Find<UIVRManager>().head, canvas.transform.parent);
     }
@@ -352,35 +358,47 @@ public class MenuTests : GameTest
     [Fact]
     public void LevelSelector_LockedDisabledWrapAndSharewareLevels()
     {
-        ((PlayerStatsManager.PlayerData)Static(typeof(PlayerStatsManager), "_data")).NextAvailableLevel = 1;
         Menu();
         Click("Play");
         var s = Find<UILevelSelector>();
-        Assert.Equal("Outpost", s.levelTitle.text);
-        Assert.True(s.startLevel.interactable);
         Click("Next");
-        Assert.Equal("Hammer", s.levelTitle.text);
+        Assert.Equal("Outpost", s.levelTitle.text);
+        Assert.False(s.startLevel.interactable);
+        Click("Previous");
+        Click("Previous");
+        Assert.Equal("More missions", s.levelTitle.text);
+        Assert.Equal("Coming soon", s.levelDisabledMessage.text);
+        Assert.Equal("", s.levelDescription.text);
         Assert.False(s.startLevel.interactable);
         Click("Next");
         Assert.Equal("Training", s.levelTitle.text);
-        Assert.True(s.startLevel.interactable);
+
+        // Progress as a finished level saves it, read back by the stats of a new process.
+        void Progress(int level)
+        {
+            PlayerPrefs.SetString("me.player.stats", JsonUtility.ToJson(new PlayerStatsManager.PlayerData { NextAvailableLevel = level }));
+            NewProcess();
+            Menu();
+            Click("Play");
+            s = Find<UILevelSelector>();
+        }
+        Build("Shareware");
+        Progress(3);
+        Assert.Equal("Reactor", s.levelTitle.text);
+        Assert.False(s.startLevel.interactable);
         Click("Previous");
         Assert.Equal("Hammer", s.levelTitle.text);
-
-        Flag("IsShareware", true);
-        Flag("AuthorizedLevels", new[] { 0 });
-        Click("Previous");
-        Assert.Equal("Outpost", s.levelTitle.text);
-        Assert.False(s.startLevel.interactable);
-        Click("Previous");
         Assert.True(s.startLevel.interactable);
 
-        s.levels[0].disabledMessage = "level0.closed";
-        Click("Next");
-        Click("Previous");
-        Assert.False(s.startLevel.interactable);
-        Assert.Equal("level0.closed", s.levelDisabledMessage.text);
-        Assert.Equal("", s.levelDescription.text);
+        Build(null);
+        Progress(3);
+        Click("Start");
+        Run(5.5f);
+        Assert.Equal("Main_Level_3", Scene);
+
+        Progress(4);
+        Assert.Equal("More missions", s.levelTitle.text);
+        Assert.Equal("Coming soon", s.levelDisabledMessage.text);
     }
 
     [Fact]
@@ -430,8 +448,8 @@ public class MenuTests : GameTest
         Menu();
         Click("Multi");
         Assert.Contains("The trial version is limited to two players.", Texts());
-        Pad(1, InputControlType.Action2);
-        Click("Multi");
+        Click("OK");
+        Assert.True(Find<SCMenu>().multiModal.activeSelf);
         Assert.Equal("2 / 2", T("Players"));
         Click("PlayersPlus");
         Assert.Equal("2 / 2", T("Players"));

@@ -1,4 +1,5 @@
-// Stand-in for Unity's GameObject (UnityEngine): components, activation, tags, Find*. No layers, no SendMessage.
+// Stand-in for Unity's GameObject (UnityEngine): components, activation (SetActive refused during the object's own
+// activation or deactivation), tags, Find*. No layers, no SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +8,7 @@ namespace UnityEngine;
 public sealed class GameObject : Object
 {
     internal readonly List<Component> comps = new();
-    internal bool active = true, asset, keep;
+    internal bool active = true, asset, keep, activating;
 
     public GameObject() : this("New Game Object") { }
     public GameObject(string name, params Type[] components)
@@ -29,8 +30,12 @@ public sealed class GameObject : Object
     public void SetActive(bool value)
     {
         if (active == value) return;
+        // As Unity does, refused while this object's own (de)activation is still sending its messages.
+        if (activating) { Debug.LogError("GameObject is already being activated or deactivated."); return; }
         active = value;
-        Engine.RefreshTree(this);
+        activating = true;
+        try { Engine.RefreshTree(this); }
+        finally { activating = false; }
     }
 
     internal void Attach(Component c)
