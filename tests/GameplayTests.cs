@@ -124,7 +124,6 @@ public class GameplayTests : GameTest
         Run(0.5f);
         var turret = Find<Enemy>("Turret");
         Assert.True(turret.power < 50);
-        GameObject.Find("Enemies").AddComponent<Zennetix.Toolbox.Graphics.SimpleOclusionCulling>();
         Fire();
         for (int i = 0; i < 60 && !turret.IsDead; i++) StandIn.Step();
         StandIn.Step();
