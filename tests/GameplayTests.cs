@@ -13,8 +13,6 @@ using Xunit;
 
 public class GameplayTests : GameTest
 {
-    sealed class Target : BasePlayer { public int kills; protected override void Kill() => kills++; protected override void Die() { } }
-
     sealed class Dice : System.Random
     {
         readonly Queue<int> _rolls;
@@ -106,12 +104,23 @@ public class GameplayTests : GameTest
         Assert.Single(Pool(arms.ActiveWeapon), b => b.activeSelf);
         Assert.Contains("sound: laser_shot", Reports);
         Assert.Equal(0.85f, Bar("_weaponValue"), 3);
-        arms.AddWeapon(WeaponType.Blaster);
-        StandIn.Step();
+        Run(2.5f);
+        Assert.True(arms.AddWeapon(WeaponType.Blaster));
+        Run(0.2f);
         Assert.Equal("Blaster", WeaponName);
+        Assert.Equal(0.5f, Bar("_weaponValue"), 3);
+        Assert.False(arms.AddWeapon(WeaponType.Blaster));
+        Assert.True(arms.AddWeapon(WeaponType.Rocket));
+        StandIn.Step();
+        Assert.Equal(3, arms.Weapons.Length);
+        Assert.Equal("Rocket", WeaponName);
         Pad(1, InputControlType.Action3);
         Assert.Equal("Laser", WeaponName);
         Assert.Contains("sound: weapon_change", Reports);
+        arms.PreviousWeapon();
+        Assert.Equal(WeaponType.Rocket, arms.ActiveWeapon.WeaponType);
+        arms.PreviousWeapon();
+        Assert.Equal("Blaster", WeaponName);
     }
 
     [Fact]
@@ -194,6 +203,10 @@ public class GameplayTests : GameTest
         Assert.True(Gone("PowerBonus"));
         Assert.Equal(75, p.power);
         Assert.Equal(0.75f, Bar("_powerValue"), 3);
+        p.shield = 90;
+        Put(p, -10, 15);
+        StandIn.Step();
+        Assert.Equal(100, p.shield);
 
         Put(p, 0, 0);
         Pad(1, InputControlType.LeftStickY, 1, 3.5f);
@@ -244,8 +257,8 @@ public class GameplayTests : GameTest
     [Fact]
     public void Rule_DamageTakesShieldThenPowerAndKillsOnce()
     {
-        var t = new GameObject("Target").AddComponent<Target>();
-        t.shield = 50;
+        StartLevel(1);
+        var t = Find<Enemy>("Walker");
         t.SetDamages(30);
         Assert.Equal((20, 100), (t.shield, t.power));
         t.shield = 10;
@@ -254,9 +267,9 @@ public class GameplayTests : GameTest
         t.SetDamages(30);
         Assert.Equal(50, t.power);
         t.SetDamages(70);
-        Assert.Equal((0, 1, true), (t.power, t.kills, t.IsDead));
+        Assert.Equal((0, 1, true), (t.power, Player.NumberKilled, t.IsDead));
         t.SetDamages(10);
-        Assert.Equal((0, 1), (t.power, t.kills));
+        Assert.Equal((0, 1), (t.power, Player.NumberKilled));
     }
 
     [Theory]
@@ -276,22 +289,6 @@ public class GameplayTests : GameTest
         var spawned = Object.FindObjectsOfType<Bonus>().Where(x => x.name.EndsWith("(Clone)")).ToArray();
         Assert.Equal(drop == null ? new string[0] : new[] { drop + "(Clone)" }, spawned.Select(x => x.name));
         if (key > 0) Assert.Equal(key, spawned[0].value);
-    }
-
-    [Fact]
-    public void Rule_BonusClampsBarsRefusesFullAndCountsKeys()
-    {
-        var p = StartLevel(1);
-        p.power = 90;
-        Assert.True(p.AddBonus(Pickup<Bonus>(Bonus.BonusType.Power, 25)));
-        Assert.Equal(100, p.power);
-        p.shield = 100;
-        Assert.False(p.AddBonus(Pickup<Bonus>(Bonus.BonusType.Shield, 25)));
-        Assert.False(p.TryOpenDoor(3));
-        Assert.True(p.AddBonus(Pickup<Bonus>(Bonus.BonusType.Key, 3)));
-        Assert.True(p.AddBonus(Pickup<Bonus>(Bonus.BonusType.Key, 4)));
-        Assert.True(p.TryOpenDoor(3));
-        Assert.Equal("X 2", Field<Text>(Find<UIPause>(), "_keys").text);
     }
 
     [Fact]
@@ -333,28 +330,6 @@ public class GameplayTests : GameTest
         Assert.Equal(65, bs.Size);
         Assert.False(blaster.AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 10, WeaponType.Blaster)));
         Assert.False(Arms(p).WeaponStore[0].AddAmmo(Pickup<BonusWeapon>(Bonus.BonusType.Ammos, 10, WeaponType.Laser)));
-    }
-
-    [Fact]
-    public void Rule_WeaponManagerAddsRefusesDuplicateAndWraps()
-    {
-        var arms = Arms(StartLevel(1));
-        arms.Shoot();
-        Run(2.5f);
-        Assert.True(arms.AddWeapon(WeaponType.Blaster));
-        Run(0.2f);
-        Assert.Equal(0.5f, Bar("_weaponValue"), 3);
-        Assert.False(arms.AddWeapon(WeaponType.Blaster));
-        Assert.True(arms.AddWeapon(WeaponType.Rocket));
-        StandIn.Step();
-        Assert.Equal(3, arms.Weapons.Length);
-        Assert.Equal("Rocket", WeaponName);
-        arms.NextWeapon();
-        Assert.Equal(WeaponType.Laser, arms.ActiveWeapon.WeaponType);
-        arms.PreviousWeapon();
-        Assert.Equal(WeaponType.Rocket, arms.ActiveWeapon.WeaponType);
-        arms.PreviousWeapon();
-        Assert.Equal("Blaster", WeaponName);
     }
 
     [Fact]

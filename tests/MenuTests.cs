@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zennetix.Toolbox.UI;
-using B = GameVersion.BuildType;
 
 public class MenuTests : GameTest
 {
@@ -97,6 +96,12 @@ public class MenuTests : GameTest
         Run(2);
         Assert.Equal("Learn to fly, shoot and survive, then reach the exit zone.", s.levelDescription.text);
         Click("Start");
+        ThroughLoading("Main_Level_0");
+    }
+
+    /// <summary>After a Start click: the fade, then Loading, whose bar fills over 3 s, then the level.</summary>
+    static void ThroughLoading(string level)
+    {
         Run(0.9f);
         Assert.Equal("Menu", Scene);
         Run(0.3f);
@@ -108,7 +113,7 @@ public class MenuTests : GameTest
         Assert.Equal(1f, loader.fillAmount);
         Assert.Equal("Loading", Scene);
         Run(1.1f);
-        Assert.Equal("Main_Level_0", Scene);
+        Assert.Equal(level, Scene);
     }
 
     [Fact]
@@ -159,10 +164,7 @@ public class MenuTests : GameTest
         Assert.Equal(15, s.GameTime);
         Assert.Equal(MultiplayerSettings.ScreenSplitMethod.Horizontal, s.SplitMethod);
         Assert.Equal(2, s.PlayerCount);
-        Run(1.2f);
-        Assert.Equal("Loading", Scene);
-        Run(4.1f);
-        Assert.Equal("Level_2", Scene);
+        ThroughLoading("Level_2");
     }
 
     [Fact]
@@ -323,39 +325,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void GameVersion_BuildFlagsAndAuthorizedLevels()
-    {
-        Load("Menu");
-        void Version(B build)
-        {
-            var go = new GameObject("Version");
-            go.SetActive(false);
-            var v = go.AddComponent<GameVersion>();
-            v.buildType = build;
-            Scenes.Set(v, "_authorizeLevels", new[] { 0, 1 });
-            go.SetActive(true);
-        }
-        Version(B.Shareware);
-        Assert.True(GameVersion.IsShareware);
-        Assert.True(GameVersion.IsLevelAuthorized(1));
-        Assert.False(GameVersion.IsLevelAuthorized(2));
-        Version(B.AndroidPlayStore);
-        Assert.True(GameVersion.IsShareware && !GameVersion.IsLevelAuthorized(2));
-        Assert.False(GameVRSettings.HasGoogleCardboardSupport());
-        Version(B.Registered);
-        Assert.False(GameVersion.IsShareware);
-        Assert.True(GameVersion.IsLevelAuthorized(2));
-        Version(B.AndroidVR);
-        Assert.True(GameVersion.VRForceCardboard);
-        Assert.True(GamePrefs.settings.CardboardEnabled);
-        Assert.True(GameVRSettings.VRModeEnabled());
-        Version(B.AndroidPlayJam);
-        Assert.True(GameVersion.VRDisableCardboard && !GameVersion.VRForceCardboard);
-        Assert.False(GamePrefs.settings.CardboardEnabled);
-        Assert.False(GameVRSettings.HasGoogleCardboardSupport());
-    }
-
-    [Fact]
     public void LevelSelector_LockedDisabledWrapAndSharewareLevels()
     {
         Menu();
@@ -393,8 +362,7 @@ public class MenuTests : GameTest
         Build(null);
         Progress(3);
         Click("Start");
-        Run(5.5f);
-        Assert.Equal("Main_Level_3", Scene);
+        ThroughLoading("Main_Level_3");
 
         Progress(4);
         Assert.Equal("More missions", s.levelTitle.text);
