@@ -23,7 +23,7 @@ namespace UnityStandardAssets.ImageEffects
 
     public class ScreenSpaceAmbientOcclusion : MonoBehaviour
     {
-        public enum SSAOSamples { Low, Medium, High }
+        public enum SSAOSamples { Low, Medium }
         public SSAOSamples m_SampleCount = SSAOSamples.Medium;
     }
 }

@@ -10,9 +10,9 @@ namespace InControl
 {
     public enum InputControlType
     {
-        Action1, Action2, Action3, Action4, LeftBumper, RightBumper, LeftTrigger, RightTrigger,
+        Action1, Action2, Action3, Action4, LeftBumper, RightBumper, RightTrigger,
         DPadUp, DPadDown, DPadLeft, DPadRight, LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight,
-        LeftStickX, LeftStickY, RightStickX, RightStickY, Menu, Start = Menu
+        LeftStickX, LeftStickY, RightStickX, RightStickY, Menu
     }
 
     public interface InputControlSource { bool Held { get; } bool Down { get; } }
@@ -97,7 +97,6 @@ namespace InControl
         public InputControl Action4 => C(InputControlType.Action4);
         public InputControl LeftBumper => C(InputControlType.LeftBumper);
         public InputControl RightBumper => C(InputControlType.RightBumper);
-        public InputControl LeftTrigger => C(InputControlType.LeftTrigger);
         public InputControl RightTrigger => C(InputControlType.RightTrigger);
         public TwoAxisInputControl DPad { get; }
         public float LeftStickX => C(InputControlType.LeftStickX).Value + C(InputControlType.LeftStickRight).Value - C(InputControlType.LeftStickLeft).Value;

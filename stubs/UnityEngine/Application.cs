@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine;
 
-public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WebGLPlayer, XboxOne }
+public enum RuntimePlatform { Android, LinuxPlayer, XboxOne }
 
 public static class Application
 {
@@ -14,7 +14,6 @@ public static class Application
     public static int targetFrameRate { get; set; } = -1;
     public static void OpenURL(string url) => StandIn.Emit("url: " + url);
     public static void Quit() => StandIn.Emit("quit");
-    public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 0);
     public static void CaptureScreenshot(string filename, int superSize)
     {
         var dir = Path.GetDirectoryName(Path.GetFullPath(filename));
@@ -26,7 +25,7 @@ public static class Application
 
 public static class Screen
 {
-    internal static Resolution current = new Resolution { width = 1280, height = 720, refreshRate = 60 };
+    internal static Resolution current = new Resolution { width = 1280, height = 720 };
     public static int width => current.width;
     public static int height => current.height;
     public static bool fullScreen { get; set; } = true;
@@ -34,7 +33,7 @@ public static class Screen
     public static Resolution[] resolutions => new[] { current };
     public static void SetResolution(int width, int height, bool fullscreen)
     {
-        current = new Resolution { width = width, height = height, refreshRate = 60 };
+        current = new Resolution { width = width, height = height };
         fullScreen = fullscreen;
     }
 }
@@ -63,7 +62,6 @@ public static class SystemInfo
 
 public static class Debug
 {
-    public static void Log(object message) => Console.Error.WriteLine(message);
     public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
     public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 }

@@ -7,10 +7,8 @@ namespace UnityEngine;
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 public sealed class RequireComponent : Attribute
 {
-    public Type m_Type0, m_Type1, m_Type2;
+    public Type m_Type0;
     public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 }
 
 [AttributeUsage(AttributeTargets.Field)]
@@ -27,7 +25,6 @@ public class HeaderAttribute : Attribute
 public sealed class TextAreaAttribute : Attribute
 {
     public readonly int minLines, maxLines;
-    public TextAreaAttribute() : this(3, 3) { }
     public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
 }
 

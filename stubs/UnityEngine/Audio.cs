@@ -1,10 +1,7 @@
 // Stand-in for Unity's audio (UnityEngine): each play is reported as "sound: <clip name>" through StandIn; nothing is heard.
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length = 1f;
-    }
+    public class AudioClip : Object { }
 
     public class AudioListener : Behaviour { }
 
@@ -12,20 +9,13 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool playOnAwake = true;
-        float _end = -1f;
-
-        public bool isPlaying => _end >= 0f && (loop || Time.realtimeSinceStartup < _end);
 
         public void Play()
         {
             if (clip == null) return;
-            _end = Time.realtimeSinceStartup + clip.length;
             StandIn.Emit("sound: " + clip.name);
         }
-
-        public void Stop() => _end = -1f;
 
         public void PlayOneShot(AudioClip clip)
         {

@@ -230,7 +230,7 @@ internal static class Engine
             Console.Error.WriteLine("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
             return;
         }
-        Clear(false);
+        Clear();
         activeScene = name;
         StandIn.Emit("scene: " + name);
         building = true;
@@ -239,10 +239,10 @@ internal static class Engine
         foreach (var c in live.ToArray()) Refresh(c);
     }
 
-    internal static void Clear(bool all)
+    internal static void Clear()
     {
         foreach (var g in objects.ToArray())
-            if (!g.dead && g.transform.parent == null && !g.asset && (all || !g.keep)) Kill(g);
+            if (!g.dead && g.transform.parent == null && !g.asset) Kill(g);
         Compact();
     }
 

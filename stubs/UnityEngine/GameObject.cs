@@ -8,9 +8,8 @@ namespace UnityEngine;
 public sealed class GameObject : Object
 {
     internal readonly List<Component> comps = new();
-    internal bool active = true, asset, keep, activating;
+    internal bool active = true, asset, activating;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name, params Type[] components)
     {
         this.name = name;
@@ -49,8 +48,7 @@ public sealed class GameObject : Object
     public Component AddComponent(Type componentType)
     {
         foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+            if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
         if (typeof(Transform).IsAssignableFrom(componentType))
         {
             if (!(transform is RectTransform)) transform.ReplaceWith(new RectTransform());

@@ -10,8 +10,6 @@ public struct Vector2
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new Vector2(0, 0);
-    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 }
 
 public struct Vector3
@@ -52,9 +50,7 @@ public struct Vector3
     }
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
     public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -115,7 +111,6 @@ public struct Quaternion
     }
 
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-    public static float Angle(Quaternion a, Quaternion b) => Mathf.Acos(Mathf.Min(Mathf.Abs(Dot(a, b)), 1)) * 2 * Mathf.Rad2Deg;
     public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
     {
@@ -145,8 +140,6 @@ public static class Mathf
 {
     public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int f) => Math.Abs(f);
-    public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
@@ -163,8 +156,6 @@ public static class Mathf
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Floor(float f) => (float)Math.Floor(f);
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
-    public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 }
 
 public static class Random
@@ -187,10 +178,6 @@ public struct Color
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
-    public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-    public static Color clear => new Color(0, 0, 0, 0);
-    public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
 }
 
 public struct Rect
@@ -212,7 +199,6 @@ public struct Bounds
 {
     public Vector3 center, extents;
     public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-    public Vector3 size { get => extents * 2; set => extents = value / 2; }
     public Vector3 min => center - extents;
     public Vector3 max => center + extents;
     public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
@@ -223,5 +209,4 @@ public struct Resolution
 {
     public int width { get; set; }
     public int height { get; set; }
-    public int refreshRate { get; set; }
 }

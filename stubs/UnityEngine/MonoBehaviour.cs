@@ -9,7 +9,6 @@ namespace UnityEngine;
 public class MonoBehaviour : Behaviour
 {
     public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Timer { owner = this, name = methodName, due = Time.t + time });
-    public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
     public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
 
     public Coroutine StartCoroutine(IEnumerator routine)
@@ -25,13 +24,9 @@ public class MonoBehaviour : Behaviour
         Engine.Advance(co);
         return co;
     }
-    public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-    public void StopAllCoroutines() => Engine.StopCoroutines(this);
 }
 
-public class YieldInstruction { }
-
-public sealed class Coroutine : YieldInstruction
+public sealed class Coroutine
 {
     internal MonoBehaviour owner;
     internal readonly Stack<IEnumerator> stack = new();
@@ -42,10 +37,10 @@ public sealed class Coroutine : YieldInstruction
     internal Coroutine() { }
 }
 
-public sealed class WaitForSeconds : YieldInstruction
+public sealed class WaitForSeconds
 {
     internal readonly float seconds;
     public WaitForSeconds(float seconds) { this.seconds = seconds; }
 }
 
-public sealed class WaitForEndOfFrame : YieldInstruction { }
+public sealed class WaitForEndOfFrame { }

@@ -23,11 +23,9 @@ public class Object
     public static void Destroy(Object obj) => Destroy(obj, 0);
     public static void Destroy(Object obj, float t) { if (obj) Engine.Destroy(obj, t); }
     public static void DestroyImmediate(Object obj) { if (obj) Engine.Kill(obj); }
-    public static void DontDestroyOnLoad(Object target) => Engine.Root(target).keep = true;
 
     public static Object Instantiate(Object original) => Engine.Clone(original, null, Quaternion.identity);
     public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
-    public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
     public static T FindObjectOfType<T>() where T : Object
     {

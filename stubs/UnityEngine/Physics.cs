@@ -7,14 +7,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionY = 4
     }
 
     // Abstract as in Unity, so [RequireComponent(typeof(Collider))] adds none: the scene adds a Box or Sphere collider.
@@ -69,9 +67,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Rigidbody : Component
@@ -86,9 +81,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (mode == ForceMode.Force) _acc += force / mass;
-            else if (mode == ForceMode.Acceleration) _acc += force;
-            else if (mode == ForceMode.Impulse) _dv += force / mass;
-            else _dv += force;
+            else _dv += force / mass;
         }
 
         public void AddRelativeForce(Vector3 force) => AddForce(transform.rotation * force);
@@ -192,7 +185,7 @@ namespace UnityEngine
                     && Slab(origin.z, d.z, lo.z, hi.z, ref t0, ref t1))
                 {
                     best = t0;
-                    hitInfo = new RaycastHit { collider = c, point = origin + d * t0, distance = t0 };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hitInfo.collider != null;

@@ -52,6 +52,5 @@ public static class JsonUtility
 
     public static string ToJson(object obj, bool prettyPrint = false) =>
         JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
-    public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
     public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
 }

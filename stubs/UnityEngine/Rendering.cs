@@ -67,26 +67,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 5f;
-        public bool loop;
-        float _left = -1f;
 
-        public bool isPlaying => _left >= 0f;
-
-        public void Play() => Play(true);
-        public void Play(bool withChildren) => Each(withChildren, p => p._left = p.duration);
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) => Each(withChildren, p => p._left = -1f);
-
-        void Each(bool withChildren, System.Action<ParticleSystem> act)
-        {
-            if (!withChildren) act(this);
-            else foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) act(p);
-        }
-
-        void Update()
-        {
-            if (_left >= 0f && !loop && (_left -= Time.deltaTime) < 0f) _left = -1f;
-        }
+        public void Play(bool withChildren) { }
+        public void Stop() { }
+        public void Stop(bool withChildren) { }
     }
 
     public class Animator : Behaviour
@@ -98,14 +82,11 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        string _playing;
-        public bool isPlaying => _playing != null;
-        public bool IsPlaying(string name) => _playing == name;
-        public bool Play(string animation) { _playing = animation; return true; }
-        public void Stop() => _playing = null;
+        public bool Play(string animation) => true;
+        public void Stop() { }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour
     {

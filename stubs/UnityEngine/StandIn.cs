@@ -15,7 +15,6 @@ public static class StandIn
     public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
     public static void LoadScene(string name) => Engine.Load(name);
 
-    public static int Frame => Time.frameCount;
     public static void Step() => Engine.Step();
     public static void Run(float seconds)
     {
@@ -27,12 +26,11 @@ public static class StandIn
         if (!held) Input.held.Remove(key);
         else if (Input.held.Add(key)) Input.fresh.Add(key);
     }
-    public static void SetAxis(string name, float value) => Input.axes[name] = value;
     public static string[] JoystickNames { get => Input.joysticks; set => Input.joysticks = value ?? new string[0]; }
 
     public static void Reset()
     {
-        Engine.Clear(true);
+        Engine.Clear();
         Engine.invokes.Clear();
         Engine.doomed.Clear();
         Engine.coroutines.Clear();
@@ -41,10 +39,10 @@ public static class StandIn
         Time.t = Time.ut = 0;
         Time.frameCount = 0;
         Time.timeScale = 1;
-        Input.held.Clear(); Input.fresh.Clear(); Input.down.Clear(); Input.axes.Clear();
+        Input.held.Clear(); Input.fresh.Clear(); Input.down.Clear();
         Input.joysticks = new string[0];
         PlayerPrefs.cache = null;
-        Screen.current = new Resolution { width = 1280, height = 720, refreshRate = 60 };
+        Screen.current = new Resolution { width = 1280, height = 720 };
         Random.rng = new System.Random(0);
         InControl.InputManager.Reset();
     }

@@ -8,9 +8,7 @@ public static class Time
     public static float timeScale { get; set; } = 1;
     public static float deltaTime => step * timeScale;
     public static float unscaledDeltaTime => step;
-    public static float fixedDeltaTime => step;
     public static float time => (float)t;
-    public static float unscaledTime => (float)ut;
     public static float realtimeSinceStartup => (float)ut;
     public static int frameCount { get; internal set; }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Transform and RectTransform (UnityEngine): local pose and a parent/child hierarchy with
-// world position/rotation composed from it. RectTransform keeps anchors, pivot and size; anchoredPosition is
-// simply the local x/y (no layout). Nothing is drawn.
+// world position/rotation composed from it. RectTransform keeps anchors, pivot and size (no layout). Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -30,8 +29,6 @@ public class Transform : Component
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => p == null ? m_LocalScale : Vector3.Scale(p.lossyScale, m_LocalScale);
     public Vector3 forward => rotation * Vector3.forward;
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 right => rotation * Vector3.right;
     public Transform root => p == null ? this : p.root;
 
     public Vector3 TransformPoint(Vector3 v)
@@ -45,7 +42,6 @@ public class Transform : Component
         v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
         return new Vector3(v.x / m_LocalScale.x, v.y / m_LocalScale.y, v.z / m_LocalScale.z);
     }
-    public Vector3 TransformDirection(Vector3 v) => rotation * v;
 
     public Transform parent { get => p; set => SetParent(value, true); }
     public void SetParent(Transform parent) => SetParent(parent, true);
@@ -94,12 +90,6 @@ public class RectTransform : Transform
     public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
     public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
     public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-    public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-    public Vector2 anchoredPosition
-    {
-        get => localPosition;
-        set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-    }
     Vector2 ParentSize => parent is RectTransform r ? r.rect.size : Vector2.zero;
     public Rect rect
     {

@@ -9,12 +9,9 @@ namespace OSVR.Unity
 
 namespace UnityEngine.VR
 {
-    public enum VRDeviceType { None }
-
     public static class VRSettings
     {
         public static bool enabled;
-        public static VRDeviceType loadedDevice = VRDeviceType.None;
         public static float renderScale = 1f;
     }
 
