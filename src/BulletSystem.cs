@@ -23,6 +23,7 @@ public class BulletSystem : PoolSystem
     private bool _fired = false;
     private AudioSource _audioSource;
     private int _energy = 100;
+    private float _energyRecovered = 0f;
     private GameObject _cacheBullet = null;
     private SimpleTimer _shootTimer = null;
     private SimpleTimer _waitTimer = null;
@@ -165,7 +166,10 @@ public class BulletSystem : PoolSystem
     {
         if (_state == WeaponState.RetrieveEnergy)
         {
-            _energy += (int)(Time.deltaTime * energyRecoverTime);
+            // Fractions of a point carry over to the next frame, so slow rates still refill.
+            _energyRecovered += Time.deltaTime * energyRecoverTime;
+            _energy += (int)_energyRecovered;
+            _energyRecovered -= (int)_energyRecovered;
 
             // Clamped to 100, firing re-enabled and EnergyFull raised once per refill.
             if (_energy >= 100)

@@ -66,6 +66,8 @@ public class Enemy : BasePlayer
     {
 	    Collider col = (Collider)GetComponent( typeof(Collider) );
 		Vector3 pos  = col.bounds.center;
+		// Read before the collider is disabled: a drop rises from the centre to the top.
+		float height = col.bounds.extents.y;
 
 		// The collider is disabled first so no more bullets or collisions reach a dying enemy.
 		col.enabled  = false;
@@ -107,7 +109,7 @@ public class Enemy : BasePlayer
         int sideB = UnityEngine.Random.Range(0, 6);
         int S     = (sideA + sideB);
 
-        pos.y += col.bounds.max.y;
+        pos.y += height;
 
         // Select bonus
         if (keyId == -1)

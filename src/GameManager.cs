@@ -358,10 +358,10 @@ using InControl;
 			
 			if(useTouchScreen) {
 				// With touch controls, the InControl keyboard/mouse device is detached by its
-				// name.
+				// name. The list shrinks on detach, so it is walked from the end.
 				var name = "Keyboard/Mouse";
 				
-				for(int i = 0, l = InputManager.Devices.Count ; i < l ; i++) {
+				for(int i = InputManager.Devices.Count - 1 ; i >= 0 ; i--) {
 					if(InputManager.Devices[i].Name == name)
 						InputManager.DetachDevice(InputManager.Devices[i]);
 				}

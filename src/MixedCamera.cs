@@ -258,13 +258,11 @@ public sealed class MixedCamera : MonoBehaviour
         // state.
         _popupOpend = !_popupOpend;
 
-        if(_popupOpend)
+        // The 3D crosshair hides while the menu is open and shows again when it closes.
+        if (cameraMode == CameraMode.TPS || _vrModeEnabled)
         {
-            if (cameraMode == CameraMode.TPS || _vrModeEnabled)
-            {
-                _crosshair3DVisible = !_popupOpend;
-                _weaponManager.SetCrosshairVisible(_crosshair3DVisible);    
-            }
+            _crosshair3DVisible = !_popupOpend;
+            _weaponManager.SetCrosshairVisible(_crosshair3DVisible);    
         }
     }
 

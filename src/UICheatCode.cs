@@ -15,8 +15,8 @@ public sealed class UICheatcode : MonoBehaviour
         _description.text = description;
         _description.gameObject.SetActive(true);
 
-        // The text hides after 2.5 s; showing again before then leaves the first Invoke pending,
-        // which hides the newer text early.
+        // The text hides 2.5 s after the last cheat; showing again cancels the earlier pending hide.
+        CancelInvoke("HideCheatCodeUI");
         Invoke("HideCheatCodeUI", 2.5f);
 
         AudioSource.PlayClipAtPoint(

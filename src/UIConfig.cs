@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
@@ -193,7 +194,7 @@ public sealed class UIConfig : UIMenuPanel
         GamePrefs.settings.MotionBlurEnabled = motionBlurEnabled.isOn;
         GamePrefs.settings.SSAOEnabled = SSAOEnabled.isOn;
         GamePrefs.settings.VignettesEnabled = vignettes.isOn;
-        GamePrefs.settings.VRRenderScale = float.Parse( vrRenderScale.Value );
+        GamePrefs.settings.VRRenderScale = float.Parse( vrRenderScale.Value, CultureInfo.InvariantCulture );
         GamePrefs.settings.VRForceEffect = forceEffectOnVR.isOn;
         GamePrefs.settings.VRTurnWithHead = vrPilotHead.isOn;
         GamePrefs.settings.VREnableCockpitMode = vrEnableCockpit.isOn;
@@ -202,7 +203,9 @@ public sealed class UIConfig : UIMenuPanel
 
 
 
-        if (resolution.Index != GetResolutionIndex())
+        // With the single locked Native entry, the selector's index is not an index into
+        // Screen.resolutions, so no resolution change is asked for.
+        if (resolution.Options.Length > 1 && resolution.Index != GetResolutionIndex())
         {
             _resolutionRequired = resolution.Index;
         }
@@ -315,7 +318,7 @@ public sealed class UIConfig : UIMenuPanel
 
         forceEffectOnVR.isOn = GamePrefs.settings.VRForceEffect;
         // The string must match an option exactly, so a scale of 1 must render as "1".
-        vrRenderScale.SetValueActive( GamePrefs.settings.VRRenderScale.ToString() );
+        vrRenderScale.SetValueActive( GamePrefs.settings.VRRenderScale.ToString( CultureInfo.InvariantCulture ) );
         vrPilotHead.isOn = GamePrefs.settings.VRTurnWithHead;
         vrEnableCockpit.isOn = GamePrefs.settings.VREnableCockpitMode;
 

@@ -95,8 +95,8 @@ public sealed class UIEndLevel : UIBaseWindow
     public static int GetFinalScore(float killRatio, float maxTime, float time)
     {
         // Example: maxTime 300, time 120, killRatio 0.5 gives 0.6 * 1.5 * 1000 = 900. Going over
-        // maxTime makes timePart negative, and Abs turns it back into a positive score.
-        float timePart = (maxTime - time) / maxTime;
+        // maxTime gives no time part, so the score is 0.
+        float timePart = Mathf.Max(0, (maxTime - time) / maxTime);
         float scorePart = timePart * (1 + killRatio) * 1000;
 
         return (int)Mathf.Abs(scorePart);

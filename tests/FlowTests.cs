@@ -146,6 +146,10 @@ public class FlowTests : GameTest
         Assert.Null(cam.transform.parent);
         Assert.False(ui.enabled);
         Assert.True(Cross3D().activeSelf);
+        Key(KeyCode.Escape);
+        Assert.False(Cross3D().activeSelf);
+        Key(KeyCode.Escape);
+        Assert.True(Cross3D().activeSelf);
         Pad(1, InputControlType.Action4);
         Assert.Equal("Player/Camera: view TPS", View());
 
@@ -197,6 +201,16 @@ public class FlowTests : GameTest
         Assert.All(huds, h => Assert.True(h.GetComponentInChildren<UIMultiplayerStats>().container.activeSelf));
         Assert.Null(Go("Player Canvas"));
 
+        // Gamepad 2 unplugged while pushing: player 2's ship stops pushing.
+        var body = players[1].GetComponent<Rigidbody>();
+        InputManager.Devices.First(d => d.Name == "Gamepad 2").SetControl(InputControlType.LeftStickY, 1);
+        Run(0.5f);
+        Assert.True(body.velocity.magnitude > 5);
+        Pads(1);
+        Run(2);
+        Assert.True(body.velocity.magnitude < 1);
+        Pads(2);
+
         Shoot(players);
         Assert.True(players[1].IsDead);
         Assert.Equal("1", Text(huds[0].transform, "Frags"));
@@ -239,6 +253,13 @@ public class FlowTests : GameTest
         Messenger.Register("ui.message.show", m => Reports.Add(m.Message));
         string[] Log() => Reports.Where(r => r.StartsWith("tutorial.") || r.StartsWith("sound: tutorial_"))
             .Select(r => r.Replace("sound: tutorial_", "").Replace("tutorial.", "")).ToArray();
+        // Weapon pickups named with a number, as "Weapon_1", still count as weapons.
+        StandIn.RegisterScene("Main_Level_0", () =>
+        {
+            Scenes.Level(true, false);
+            var weapons = GameObject.Find("Weapons").transform;
+            (weapons.GetChild(0).name, weapons.GetChild(1).name) = ("Weapon_1", "Weapon_2");
+        });
         var p = StartLevel(0);
         var win = Find<UIEndLevel>("WinWindow").container;
         void Until(string key) { for (int i = 0; i < 60 && !Log().Contains(key); i++) Run(0.5f); Assert.Contains(key, Log()); }
@@ -256,7 +277,9 @@ public class FlowTests : GameTest
             "movements.message1", "movements.message2", "movements.message3", "movements.message4", "success", "movements.message5",
             "movements.message6", "movements.message7", "movements.message8", "movements.message4", "success", "weapons.message0" }, Log());
         Until("weapons.message2");
-        Gate("weapons.message3", () => { Put(-30, 10); Put(-30, 15); });
+        // The blaster pickup, refused as the blaster is already owned, is entered twice.
+        p.GetComponentInChildren<MarsExtraction.Systems.Weapons.WeaponManager>().AddWeapon(MarsExtraction.Systems.Weapons.WeaponType.Blaster);
+        Gate("weapons.message3", () => { Put(-30, 10); Put(-30, 15); Put(-30, 10); });
         Until("weapons.message5");
         Gate("weapons.message6", () => Put(-30, 20));
         Gate("weapons.message7", () => { Fire(); Put(-35, 20); Fire(); Put(-25, 20); Fire(); });
@@ -320,7 +343,7 @@ public class FlowTests : GameTest
         }
         Assert.Equal(900, UIEndLevel.GetFinalScore(0.5f, 300, 120));
         Assert.Equal(2000, UIEndLevel.GetFinalScore(1, 300, 0));
-        Assert.Equal(500, UIEndLevel.GetFinalScore(0, 300, 450));
+        Assert.Equal(0, UIEndLevel.GetFinalScore(0, 300, 450));
     }
 
     [Fact]

@@ -77,6 +77,15 @@ public class GameplayTests : GameTest
         var cam = p.GetComponentInChildren<MixedCamera>();
         Assert.True(cam.GetComponent<CameraMotionBlur>() == null);
         Assert.True(cam.GetComponent<Antialiasing>() != null);
+
+        // Touch controls forced with a gamepad connected: the keyboard device is detached without an error.
+        GamePrefs.settings.ForceTouchControls = true;
+        var (stderr, errors) = (System.Console.Error, new System.IO.StringWriter());
+        System.Console.SetError(errors);
+        try { StartLevel(1); }
+        finally { System.Console.SetError(stderr); }
+        Assert.DoesNotContain(InputManager.Devices, d => d.Name == "Keyboard/Mouse");
+        Assert.Equal("", errors.ToString());
     }
 
     [Fact]
@@ -121,6 +130,16 @@ public class GameplayTests : GameTest
         Assert.Equal(WeaponType.Rocket, arms.ActiveWeapon.WeaponType);
         arms.PreviousWeapon();
         Assert.Equal("Blaster", WeaponName);
+
+        // Removing a weapon keeps the active one, or selects the one before it, the first one, then none.
+        var (laser, blaster, rocket) = (arms.Weapons[0], arms.Weapons[1], arms.Weapons[2]);
+        arms.RemoveWeapon(laser);
+        Assert.Same(blaster, arms.ActiveWeapon);
+        arms.RemoveWeapon(blaster);
+        Assert.Equal("Rocket", WeaponName);
+        arms.RemoveWeapon(rocket);
+        arms.NextWeapon();
+        Assert.Null(arms.ActiveWeapon);
     }
 
     [Fact]
@@ -312,6 +331,10 @@ public class GameplayTests : GameTest
         Run(1);
         Assert.Equal((100, 1), (laser.Energy, full));
         Assert.True(laser.Shoot());
+        // A rate under one point a frame still refills.
+        Scenes.Set(laser, "energyRecoverTime", 30f);
+        Run(3.5f);
+        Assert.Equal((100, 2), (laser.Energy, full));
     }
 
     [Fact]

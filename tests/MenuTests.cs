@@ -1,6 +1,7 @@
 // Start-up, menu, level select, options, multiplayer setup, screenshot, build flavours and menu extras, and their rules.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using InControl;
@@ -142,6 +143,20 @@ public class MenuTests : GameTest
         Click("Options");
         Assert.False(c.minimapEnabled.isOn);
         Assert.Equal("100", c.rightStickX.Value);
+
+        // A comma-decimal system shows the saved render scale and saves it back unchanged.
+        Click("Options");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            GamePrefs.settings.VRRenderScale = 0.8f;
+            Click("Options");
+            Assert.Equal("0.8", c.vrRenderScale.Value);
+            Click("Options");
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0.8f, GamePrefs.settings.VRRenderScale);
     }
 
     [Fact]
@@ -258,6 +273,10 @@ public class MenuTests : GameTest
         Click("About");
         Click("Website");
         Assert.Contains("url: https://www.zennetix.net", Reports);
+        StandIn.SetKey(KeyCode.I, true);
+        Run(4);
+        StandIn.SetKey(KeyCode.I, false);
+        Assert.True(Find<Zennetix.Toolbox.VR.VRDummyController>().transform.forward.y > 0.99f, "the tilt stops looking straight up");
 
         StartLevel(1);
         Assert.False(Find<Minimap>().GetComponent<Camera>().enabled);

@@ -53,7 +53,7 @@ namespace MarsExtraction.AI
         protected virtual void Start()
         {
             // Start assumes a Transform and a Collider on this object; Update dereferences
-            // m_target, so a missing Player tag destroys the agent instead.
+            // m_target, so a missing Player tag stops and destroys the agent instead.
             m_transform = (Transform)GetComponent(typeof(Transform));
             m_collider  = (Collider)GetComponent(typeof(Collider));
 
@@ -67,6 +67,7 @@ namespace MarsExtraction.AI
             }
             else
             {
+                StopActivity();
                 Destroy(this.gameObject);
             }
         }
@@ -247,8 +248,8 @@ namespace MarsExtraction.AI
             {
                 TrackForced = true;
 
-                // Each hit schedules another cancel; the first pending cancel clears the flag even
-                // if later hits happened.
+                // Each hit restarts the wait: the pending cancel is replaced by a new one.
+                CancelInvoke("CancelTrackForced");
                 Invoke("CancelTrackForced", m_trackTimeOnHit);
             }
         }

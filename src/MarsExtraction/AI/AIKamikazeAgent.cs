@@ -17,10 +17,10 @@ namespace MarsExtraction.AI
 
         protected override void OnCollisionEnter(Collision collision)
         {
-            base.OnCollisionEnter(collision);
+            // On touching the player it deals its own damage in place of the base collision damage,
+            // and then destroys itself: shield 0 and power 10, so 100 damage always kills it.
+            if (collision.collider.tag != "Player") base.OnCollisionEnter(collision);
 
-            // On touching the player it deals its own damage and then destroys itself: shield 0
-            // and power 10, so 100 damage always kills it.
             if (collision.collider.tag == "Player")
             {
                 var player = collision.collider.GetComponent(typeof(Player)) as Player;

@@ -61,7 +61,7 @@ namespace MarsExtraction.Input
 
         public bool Fly {
             get {
-                return _rigidbody.constraints == RigidbodyConstraints.None;
+                return ( _rigidbody.constraints & RigidbodyConstraints.FreezePositionY ) == 0;
             }
             set {
                 // Only the FreezePositionY bit is toggled; every other constraint bit is kept.
@@ -147,9 +147,11 @@ namespace MarsExtraction.Input
             _input = InputManager.ActiveDevice;
 
             if( _inputIndex > -1 ) {
-                // If the indexed device is gone, the frame is skipped and the previous vectors
-                // stay in place.
+                // If the indexed device is gone, the frame is skipped and the vectors are cleared,
+                // so the ship stops pushing and turning.
                 if( InputManager.Devices.Count <= _inputIndex ) {
+                    _rotation.Set( 0, 0, 0 );
+                    _translation.Set( 0, 0, 0 );
                     return;
                 }
                 _input = InputManager.Devices[_inputIndex];

@@ -27,7 +27,7 @@ namespace MarsExtraction.Monetization
 
         /// <summary>
         /// Static so it lasts across scene loads. The first Start only arms it, so no ad is shown
-        /// on the first menu load.
+        /// on the first menu load unless m_forceAdsStart is set.
         /// </summary>
         private static bool s_canShow = false;
 
@@ -60,10 +60,11 @@ namespace MarsExtraction.Monetization
 
         void Start()
         {
+            // m_forceAdsStart shows the ad on the first load too.
             if (!s_canShow)
             {
                 s_canShow = true;
-                return;
+                if (!m_forceAdsStart) return;
             }
 
             // By this point s_canShow is always true, so the ad shows whatever m_forceAdsStart is

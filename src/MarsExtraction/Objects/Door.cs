@@ -100,7 +100,9 @@ namespace MarsExtraction.Objects
                 PlaySound( accessGrantedSound );
             } else {
                 PlaySound( accessDeniedSound );
-                player.ShowMessage( closedMessage, true, 2.5f );
+                if( player != null ) {
+                    player.ShowMessage( closedMessage, true, 2.5f );
+                }
             }
         }
 

@@ -36,11 +36,12 @@ namespace MarsExtraction.Tutorial
 
                 _count = _enemiesTransform.childCount;
 
-                // Setup still continues after EndTutorial here.
+                // With more enemies than messages the stage ends at once, without setup.
                 if (_count > _messages.Length)
                 {
                     Debug.LogError("To much enemies");
                     EndTutorial();
+                    return;
                 }
 
                 _enemies = new Enemy[_count];

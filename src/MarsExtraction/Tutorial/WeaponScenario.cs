@@ -63,8 +63,8 @@ namespace MarsExtraction.Tutorial
             {
                 ptrig = target.GetChild(i).gameObject.AddComponent(
                         typeof(PlayerTrigger)) as PlayerTrigger;
-                // Set after AddComponent, so the name-suffix parse in PlayerTrigger.Start later
-                // overwrites this id when a child name ends in a number.
+                // Set after AddComponent, so it wins over the name-suffix parse in
+                // PlayerTrigger.Awake.
                 ptrig.id = id;
                 ptrig.TriggerCallback += OnEntityTriggered;
             }
@@ -115,9 +115,9 @@ namespace MarsExtraction.Tutorial
             _tablePresentation.SetActive(true); 
             _weaponsTransform.gameObject.SetActive(true);
 
-            // Waits for the last message to finish and for the count to match exactly; an extra
-            // trigger from the same pickup would overshoot and stall this loop.
-            while (m_waitForMessage || _ownedWeapons != _weaponsCount)
+            // Waits for the last message to finish and for the count to reach the number of
+            // weapons; an extra trigger from the same pickup counts too.
+            while (m_waitForMessage || _ownedWeapons < _weaponsCount)
             {
                 yield return new WaitForSeconds(0.5f);
             }
@@ -145,7 +145,7 @@ namespace MarsExtraction.Tutorial
 
             _ammosTransform.gameObject.SetActive(true);
 
-            while (m_waitForMessage || _ownedAmmos != _ammosCount)
+            while (m_waitForMessage || _ownedAmmos < _ammosCount)
             {
                 yield return new WaitForSeconds(0.5f);
             }

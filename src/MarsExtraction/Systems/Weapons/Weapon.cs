@@ -75,6 +75,7 @@ namespace MarsExtraction.Systems.Weapons
             {
                 Debug.LogWarning("No bullet system was found.");
                 Destroy(gameObject);
+                return;
             }
 
             int shootPoints;

@@ -211,23 +211,35 @@ namespace MarsExtraction.Systems.Weapons
 
             if (index > -1)
             {   
-                // When the active weapon is removed, the index moves back one slot, and listeners
-                // are told before the removal. If the removed weapon was index 0, the active index
-                // becomes -1.
-                if(_activeWeapon == index)
+                // Removing a weapon before the active one moves the active index back one slot.
+                // When the active weapon is removed, the one before it is selected (the new first
+                // one when it was first) and listeners are told; with none left the index is -1.
+                if(_activeWeapon > index)
                 {
-                    _activeWeapon = _activeWeapon - 1 < 0 ? -1 : _activeWeapon - 1;
-                    NotifyChanged();
+                    _activeWeapon--;
+                }
+                else if(_activeWeapon == index)
+                {
+                    weapon.Select(false);
+                    _activeWeapon = -1;
                 }
                 
                 _activeWeapons.RemoveAt(index);
 
                 weapon.gameObject.SetActive(false);
+
+                if(_activeWeapon == -1 && _activeWeapons.Count > 0)
+                {
+                    SetWeapon(index > 0 ? index - 1 : 0);
+                }
             }
         }
 
         void SetWeapon(int index)
         {
+            // Without weapons there is nothing to select.
+            if (_activeWeapons.Count == 0) return;
+
             if (_activeWeapon > -1)
             {
                 ActiveWeapon.Select(false);
@@ -248,8 +260,7 @@ namespace MarsExtraction.Systems.Weapons
         {
             int new_weapon = _activeWeapon;
 
-            // Wraps around, for example with 3 weapons index 2 goes to 0. Called with no weapons,
-            // this ends up indexing an empty list.
+            // Wraps around, for example with 3 weapons index 2 goes to 0.
             if (_activeWeapon + 1 >= _activeWeapons.Count)
             {
                 new_weapon = 0;

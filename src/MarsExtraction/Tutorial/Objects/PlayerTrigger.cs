@@ -5,13 +5,13 @@ namespace MarsExtraction.Tutorial.Objects
     public class PlayerTrigger: MonoBehaviour
     {
         /// <summary>
-        /// Either parsed from the object name or assigned by whoever adds the component.
+        /// Parsed from the object name on Awake, unless whoever adds the component assigns it after.
         /// </summary>
         public int id;
 
         public System.Action<int> TriggerCallback;
 
-        void Start()
+        void Awake()
         {
             // try to figureout which object is, from suffix
             string[] splits = name.Split('_');

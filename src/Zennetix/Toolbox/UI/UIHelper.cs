@@ -40,13 +40,19 @@ namespace Zennetix.Toolbox.UI
 			}
 		}
 
+		/// <summary>
+		/// The canvas it hid, which GetCanvas can no longer find while it is hidden.
+		/// </summary>
+		private static Canvas s_toggledCanvas;
+
 		public static void ToggleUI()
 		{
-			Canvas canvas = GetCanvas();
+			Canvas canvas = s_toggledCanvas ? s_toggledCanvas : GetCanvas();
 
 			if (canvas)
 			{
 				canvas.gameObject.SetActive(!canvas.gameObject.activeSelf);
+				s_toggledCanvas = canvas;
 			}
 		}
 		

@@ -7,8 +7,8 @@ namespace Zennetix.Toolbox.VR
         public float sensitivityX = 65;
         public float sensitivityY = 65;
 
-        public float minimumX = -200;
-        public float maximumX = 200;
+        public float minimumX = -90;
+        public float maximumX = 90;
         public bool useMouse = true;
 
         private float _rotationY = 0f;
