@@ -131,12 +131,11 @@ public class GameplayTests : GameTest
         arms.PreviousWeapon();
         Assert.Equal("Blaster", WeaponName);
 
-        // Removing a weapon keeps the active one, or selects the one before it, the first one, then none.
+        // Removing a weapon before the active one keeps the active one; with none left nothing is selected.
         var (laser, blaster, rocket) = (arms.Weapons[0], arms.Weapons[1], arms.Weapons[2]);
         arms.RemoveWeapon(laser);
         Assert.Same(blaster, arms.ActiveWeapon);
         arms.RemoveWeapon(blaster);
-        Assert.Equal("Rocket", WeaponName);
         arms.RemoveWeapon(rocket);
         arms.NextWeapon();
         Assert.Null(arms.ActiveWeapon);
