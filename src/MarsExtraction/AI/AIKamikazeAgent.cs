@@ -19,8 +19,6 @@ namespace MarsExtraction.AI
         {
             // On touching the player it deals its own damage in place of the base collision damage,
             // and then destroys itself: shield 0 and power 10, so 100 damage always kills it.
-            if (collision.collider.tag != "Player") base.OnCollisionEnter(collision);
-
             if (collision.collider.tag == "Player")
             {
                 var player = collision.collider.GetComponent(typeof(Player)) as Player;
@@ -34,6 +32,10 @@ namespace MarsExtraction.AI
                       enemy.power  = 10;
                       enemy.shield = 0;
                       enemy.SetDamages(100);
+            }
+            else
+            {
+                base.OnCollisionEnter(collision);
             }
         }
     }
