@@ -201,6 +201,11 @@ public class FlowTests : GameTest
         Assert.All(huds, h => Assert.True(h.GetComponentInChildren<UIMultiplayerStats>().container.activeSelf));
         Assert.Null(Go("Player Canvas"));
 
+        // The level's locked door has free access in a match: it opens by proximity.
+        players[0].transform.position = Go("LockedDoor").transform.position;
+        StandIn.Step();
+        Assert.True(Go("LockedDoor").GetComponent<Animator>().GetBool("PlayerDetected"));
+
         // Gamepad 2 unplugged while pushing: player 2's ship stops pushing.
         var body = players[1].GetComponent<Rigidbody>();
         InputManager.Devices.First(d => d.Name == "Gamepad 2").SetControl(InputControlType.LeftStickY, 1);

@@ -401,5 +401,18 @@ public class GameplayTests : GameTest
         Assert.False(Opened("KeyDoor"));
         Assert.Contains("sound: access_denied", Reports);
         Assert.Contains("This door needs a key.", Texts());
+
+        // A door locked in its own data stays shut until it is unlocked.
+        StandIn.LoadScene("Main_Level_1");
+        Find<Door>("AutoDoor").isLocked = true;
+        Run(0.5f);
+        Find<AITurretAgent>().StopActivity();
+        p = Object.FindObjectOfType<Player>();
+        Put(p, 20, 0);
+        Assert.False(Opened("AutoDoor"));
+        Messenger.Notify("door.unlock", "AutoDoor");
+        Put(p, 0, 0);
+        Put(p, 20, 0);
+        Assert.True(Opened("AutoDoor"));
     }
 }

@@ -40,6 +40,10 @@ namespace MarsExtraction.Objects
         protected override void Start()
         {
             base.Start();
+            // A door locked in its own data is not interactive until it is unlocked.
+            if( isLocked ) {
+                base.SetLocked( true );
+            }
             _animator = GetComponent( typeof( Animator ) ) as Animator;
 
             // Destroy is deferred to the end of the frame, so the registrations below still happen
@@ -148,8 +152,9 @@ namespace MarsExtraction.Objects
         public override void MultiplayerStarted()
         {
             base.MultiplayerStarted();
-            // Free multiplayer access turns the door into a proximity door.
+            // Free multiplayer access turns the door into an unlocked proximity door.
             if( multiplayerBehaviour == MultiplayerAccess.Free ) {
+                isLocked = false;
                 automatic = true;
             }
         }
