@@ -1,4 +1,4 @@
-// Jobs 13-20 (HUD messages, pause, game over, level complete, camera, multiplayer match, tutorial, cheat code) and their rules.
+// HUD messages, pause, game over, level complete, camera, multiplayer match, tutorial and cheat code, and their rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,7 @@ public class FlowTests : GameTest
     static string Text(Component parent, string name) => parent.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
 
     [Fact]
-    public void Job13_HudMessages_PlainShowsForItsTime_ActorTypesHidesAndNotifies()
+    public void HudMessages_PlainShowsForItsTime_ActorTypesHidesAndNotifies()
     {
         var player = StartLevel(1);
         var ui = Find<UIMessageDisplayer>();
@@ -51,7 +51,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job14_Pause_EscapeTogglesAndRestartOrMenuWorkWhilePaused()
+    public void Pause_EscapeTogglesAndRestartOrMenuWorkWhilePaused()
     {
         StartLevel(1);
         Key(KeyCode.Escape);
@@ -78,7 +78,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job15_GameOver_ShowsKillsDeathsTimeAndRestarts()
+    public void GameOver_ShowsKillsDeathsTimeAndRestarts()
     {
         var player = StartLevel(1);
         Run(2);
@@ -99,7 +99,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job16_LevelComplete_ExitShowsWinSavesStatsAndMenuOffersNextLevel()
+    public void LevelComplete_ExitShowsWinSavesStatsAndMenuOffersNextLevel()
     {
         StartLevel(1);
         Pad(1, InputControlType.LeftStickY, 1, 7);
@@ -129,7 +129,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job17_CameraViews_Action4CyclesFpsTpsCockpit()
+    public void CameraViews_Action4CyclesFpsTpsCockpit()
     {
         var player = StartLevel(1);
         var cam = Find<MixedCamera>();
@@ -191,7 +191,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job18_MultiplayerMatch_SpawnsHudsCountsFragsEndsAtLimitAndExits()
+    public void MultiplayerMatch_SpawnsHudsCountsFragsEndsAtLimitAndExits()
     {
         var players = StartMatch(1);
         Assert.Equal(new[] { "Player 1", "Player 2" }, players.Select(p => p.name));
@@ -252,7 +252,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job19_Tutorial_ScenariosRunInOrderAndEndZoneCompletes()
+    public void Tutorial_ScenariosRunInOrderAndEndZoneCompletes()
     {
         // The tutorial's messages as shown and its success/failure sounds, in order.
         Messenger.Register("ui.message.show", m => Reports.Add(m.Message));
@@ -319,7 +319,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void Job20_CheatCode_MarsRestoresPowerAndShieldWithMessageAndSound()
+    public void CheatCode_MarsRestoresPowerAndShieldWithMessageAndSound()
     {
         var player = StartLevel(1);
         player.SetDamages(150);

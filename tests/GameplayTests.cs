@@ -1,4 +1,4 @@
-// Jobs 6-12 (level start, flight, weapons, combat, enemy AI, pickups, level objects) and the rules they rest on.
+// Level start, flight, weapons, combat, enemy AI, pickups and level objects, and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using InControl;
@@ -54,7 +54,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job06_LevelStart_SpawnsPlayerAtPoseAndSetsUp()
+    public void LevelStart_SpawnsPlayerAtPoseAndSetsUp()
     {
         GamePrefs.settings.ShaderQuality = MarsExtraction.GameSettings.ShaderQualityLevel.High;
         GamePrefs.settings.AntialiasingEnabled = true;
@@ -89,7 +89,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job07_Flight_StickPushesShipAndPauseStopsIt()
+    public void Flight_StickPushesShipAndPauseStopsIt()
     {
         var p = StartLevel(1);
         Pad(1, InputControlType.LeftStickY, 1, 1);
@@ -103,7 +103,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job08_Weapons_FireShootsPooledBulletAndSwitchUpdatesHud()
+    public void Weapons_FireShootsPooledBulletAndSwitchUpdatesHud()
     {
         var p = StartLevel(1);
         var arms = Arms(p);
@@ -142,7 +142,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job09_Combat_TwoShotsKillTurretWhichOpensDoorAndEnemyHitsLowerShield()
+    public void Combat_TwoShotsKillTurretWhichOpensDoorAndEnemyHitsLowerShield()
     {
         var p = StartLevel(1);
         Assert.Equal((true, 100), (p.shield < 100, p.power));
@@ -174,7 +174,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job10_EnemyAI_TurretShootsWalkerChasesKamikazeRams()
+    public void EnemyAI_TurretShootsWalkerChasesKamikazeRams()
     {
         int Shots() => Reports.Count(r => r == "sound: enemy_shot");
         var p = StartLevel(1);
@@ -207,7 +207,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job11_Pickups_BarsRefuseWhenFullKeyCountedWeaponAdded()
+    public void Pickups_BarsRefuseWhenFullKeyCountedWeaponAdded()
     {
         var p = StartLevel(1);
         Find<Enemy>("Turret").SetDamages(100);
@@ -235,7 +235,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job12_LevelObjects_DoorsAreaBreakableAndEmitter()
+    public void LevelObjects_DoorsAreaBreakableAndEmitter()
     {
         var p = QuietLevel();
         p.AddBonus(Pickup<Bonus>(Bonus.BonusType.Key, 1));

@@ -27,7 +27,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job01_StartUp_SplashFadesToMenuAfterTwoAndAHalfSeconds()
+    public void StartUp_SplashFadesToMenuAfterTwoAndAHalfSeconds()
     {
         Load("Splash");
         Run(1.45f);
@@ -45,7 +45,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job02_Menu_VersionPanelsMessageBoxAndExit()
+    public void Menu_VersionPanelsMessageBoxAndExit()
     {
         Pads(1);
         Menu();
@@ -86,7 +86,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job03_LevelSelect_StartGoesThroughLoadingToTheLevel()
+    public void LevelSelect_StartGoesThroughLoadingToTheLevel()
     {
         Menu();
         Click("Play");
@@ -118,7 +118,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job04_Options_ChangesAreSavedShownAfterRestartAndResetRestoresDefaults()
+    public void Options_ChangesAreSavedShownAfterRestartAndResetRestoresDefaults()
     {
         Menu();
         Click("Options");
@@ -160,7 +160,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job05_Multiplayer_SetupIsPassedToTheArena()
+    public void Multiplayer_SetupIsPassedToTheArena()
     {
         Pads(2);
         Menu();
@@ -183,7 +183,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job21_Screenshot_LeftShiftWritesAPng()
+    public void Screenshot_LeftShiftWritesAPng()
     {
         Menu();
         Key(KeyCode.LeftShift);
@@ -198,7 +198,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job22_BuildFlavours_BuyPromptAdTrimmedOptionsAndForcedCardboard()
+    public void BuildFlavours_BuyPromptAdTrimmedOptionsAndForcedCardboard()
     {
         Menu();
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIBuyButton>());
@@ -254,7 +254,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job23_MenuAndSceneExtras_LabelsSoundsLinkWarningMinimapScenery()
+    public void MenuAndSceneExtras_LabelsSoundsLinkWarningMinimapScenery()
     {
         Menu();
         Assert.Contains("Multiplayer", Texts());
