@@ -108,10 +108,10 @@ public class Bullet : MonoBehaviour
         DieCollision( other.gameObject );
     }
 
-    public void StartActivity( int fDamages )
+    public void StartActivity( int newDamages )
     {
         // Damage is set even before Start; velocity and timer are reset only once initialized.
-        damages = _multiplayerMode != null && _multiplayerMode.Mode == MultiplayerGameMode.OneShot ? 1000 : fDamages;
+        damages = _multiplayerMode != null && _multiplayerMode.Mode == MultiplayerGameMode.OneShot ? 1000 : newDamages;
 
         if( _initialized ){
             _rigidBody.velocity = Vector3.zero;

@@ -107,26 +107,26 @@ public class Enemy : BasePlayer
         // sum gives nothing.
         int sideA = UnityEngine.Random.Range(0, 6);
         int sideB = UnityEngine.Random.Range(0, 6);
-        int S     = (sideA + sideB);
+        int sum   = (sideA + sideB);
 
         pos.y += height;
 
         // Select bonus
         if (keyId == -1)
         {
-            if (S > 2 && S < 4)
+            if (sum > 2 && sum < 4)
             {
                 MarsExtraction.Systems.BonusManager.current.SpawnBonus(ref pos, Bonus.BonusType.Shield);
             }
-            else if (S > 4 && S < 6)
+            else if (sum > 4 && sum < 6)
             {
                 MarsExtraction.Systems.BonusManager.current.SpawnBonus(ref pos, Bonus.BonusType.Power);
             }
-            else if (S > 6 && S < 8)
+            else if (sum > 6 && sum < 8)
             {
                 MarsExtraction.Systems.BonusManager.current.SpawnAmmos(ref pos);
             }
-            else if (S > 8)
+            else if (sum > 8)
             {
                 MarsExtraction.Systems.BonusManager.current.SpawnWeapon(ref pos);
             }

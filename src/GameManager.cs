@@ -198,14 +198,14 @@ using InControl;
 			GameObject obj = null;
 			GameObject objCanvas = null;
 			var allEndLevels = default(UIEndLevel[]);
-			var allResizers = default(UIResizer);
+			var resizer = default(UIResizer);
 			var canvasPlayerIndex = default(UIPlayerIndexSetting);
 			var canvasRects = default(UIRectScaler[]);
 			var pl = default(Player);
 			var objT = default(Transform);
 			var objs = new Transform[multiplayerData.PlayerCount];
 			var inputName = string.Empty;
-			var inicpr = new Rect();
+			var screenRect = new Rect();
 			var splitVertical = multiplayerData.SplitMethod == MultiplayerSettings.ScreenSplitMethod.Vertical;
 			
 			var gameUI = GameObject.Find(GameCanvasName);
@@ -217,11 +217,11 @@ using InControl;
 			// 0.5 x 1 side by side, and a horizontal split gives 1 x 0.5 stacked. With three or
 			// four players each gets a quarter.
 			if(multiplayerData.PlayerCount == 2) {
-				inicpr.width = splitVertical ? 0.5f : 1.0f;
-				inicpr.height = splitVertical ? 1.0f : 0.5f;
+				screenRect.width = splitVertical ? 0.5f : 1.0f;
+				screenRect.height = splitVertical ? 1.0f : 0.5f;
 			} else {
-				inicpr.width = 0.5f;
-				inicpr.height = 0.5f;
+				screenRect.width = 0.5f;
+				screenRect.height = 0.5f;
 			}
 			
 			for(int i = 0 ; i < multiplayerData.PlayerCount ; i++) {
@@ -230,16 +230,16 @@ using InControl;
 				if(multiplayerData.PlayerCount > 2) {
 					// Quarters run 0 (0,0), 1 (0.5,0), 2 (0.5,0.5), 3 (0,0.5). With three players
 					// the (0,0.5) quarter stays empty.
-					inicpr.x = i == 0 || i == 3 ? 0.0f : 0.5f;
-					inicpr.y = i == 0 || i == 1 ? 0.0f : 0.5f;
+					screenRect.x = i == 0 || i == 3 ? 0.0f : 0.5f;
+					screenRect.y = i == 0 || i == 1 ? 0.0f : 0.5f;
 				} else {
 					if(i == 0) {
-						inicpr.x = 0.0f;
+						screenRect.x = 0.0f;
 						// In a horizontal split player 0 takes y 0.5 and player 1 takes y 0.
-						inicpr.y = splitVertical ? 0.0f : 0.5f;
+						screenRect.y = splitVertical ? 0.0f : 0.5f;
 					} else {
-						inicpr.x = splitVertical ? 0.5f : 0.0f;
-						inicpr.y = 0.0f;
+						screenRect.x = splitVertical ? 0.5f : 0.0f;
+						screenRect.y = 0.0f;
 					}
 				}
 				
@@ -255,7 +255,7 @@ using InControl;
 					obj.SetActive(true);
 				
 				pl = obj.GetComponent(typeof(Player)) as Player;
-				pl.SetMultiplayerMode(i, inputName, inicpr);
+				pl.SetMultiplayerMode(i, inputName, screenRect);
 				objs[i] = obj.GetComponent(typeof(Transform)) as Transform;
 				// Each spawned player's AudioListener is removed.
 				Destroy(pl.GetComponentInChildren(typeof(AudioListener)));
@@ -280,26 +280,26 @@ using InControl;
 				// Pixel rect with a quarter-screen shift, using integer division. For 1920x1080
 				// with four players, player 1 gets x 480, y -270, size 960x540. With two players
 				// in a vertical split, player 1 gets x 480, y 0.
-				var width = inicpr.width * Screen.width;
-				var height = inicpr.height * Screen.height;
-				var x = (inicpr.x * Screen.width) - (Screen.width / 4);
-				var y = inicpr.y * Screen.height;
+				var width = screenRect.width * Screen.width;
+				var height = screenRect.height * Screen.height;
+				var x = (screenRect.x * Screen.width) - (Screen.width / 4);
+				var y = screenRect.y * Screen.height;
 				
 				if(multiplayerData.PlayerCount == 2) {
 					if(!splitVertical) {
-						x = inicpr.x * Screen.width;
-						y = (inicpr.y * Screen.height) - (Screen.height / 4);
+						x = screenRect.x * Screen.width;
+						y = (screenRect.y * Screen.height) - (Screen.height / 4);
 					} else {
-						x = (inicpr.x * Screen.width) - (Screen.width / 4);
-						y = inicpr.y * Screen.height;
+						x = (screenRect.x * Screen.width) - (Screen.width / 4);
+						y = screenRect.y * Screen.height;
 					}
 				}
 				
 				if(multiplayerData.PlayerCount > 2)
 					y -= (Screen.height / 4);
 				
-				allResizers = objCanvas.GetComponentInChildren(typeof(UIResizer)) as UIResizer;
-				allResizers.SetSize(x, y, width, height);
+				resizer = objCanvas.GetComponentInChildren(typeof(UIResizer)) as UIResizer;
+				resizer.SetSize(x, y, width, height);
 			}
 			
 			var multiGO = new GameObject("MultiplayerNode");
@@ -359,10 +359,10 @@ using InControl;
 			if(useTouchScreen) {
 				// With touch controls, the InControl keyboard/mouse device is detached by its
 				// name. The list shrinks on detach, so it is walked from the end.
-				var name = "Keyboard/Mouse";
+				var deviceName = "Keyboard/Mouse";
 				
 				for(int i = InputManager.Devices.Count - 1 ; i >= 0 ; i--) {
-					if(InputManager.Devices[i].Name == name)
+					if(InputManager.Devices[i].Name == deviceName)
 						InputManager.DetachDevice(InputManager.Devices[i]);
 				}
 			}

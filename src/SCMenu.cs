@@ -56,9 +56,9 @@ public sealed class SCMenu : SCBase
             text.text = Translation.Get(string.Format("menu.cardboard.{0}", vrToggle.isOn ? "enabled" : "disabled"));
         }
      
-        var windowsVR = GameVRSettings.VRModeEnabled();
+        var vrModeEnabled = GameVRSettings.VRModeEnabled();
 
-        if (windowsVR)
+        if (vrModeEnabled)
         {
             // The layout group is fetched before the button is destroyed, and its padding
             // compensates for the missing row.
@@ -91,7 +91,7 @@ public sealed class SCMenu : SCBase
         }
         else
         {
-            if (!windowsVR)
+            if (!vrModeEnabled)
             {
                 StartCoroutine(SelectPlayButton());
             }

@@ -9,11 +9,11 @@ public sealed class UIBuyButton : MonoBehaviour
     private Image _image;
     private RectTransform _transform;
     private RectTransform _button;
-    private bool _enabled;
+    private bool _fading;
 
     void OnEnable()
     {
-        _enabled = false;
+        _fading = false;
 
         // Cache.
         if(_image == null)
@@ -45,7 +45,7 @@ public sealed class UIBuyButton : MonoBehaviour
 
     void Update()
     {
-        if(_enabled)
+        if(_fading)
         {
             // Alpha rises by 2 per second, so the fade takes half a second after the 0.5 s delay.
             _target.a += (Time.unscaledDeltaTime * 2f);
@@ -55,7 +55,7 @@ public sealed class UIBuyButton : MonoBehaviour
             if(_target.a >= 1)
             {
                 _target.a = 1f;
-                _enabled = false;
+                _fading = false;
                 // Invoke uses scaled time, so the close button waits while the time scale is 0.
                 Invoke("ShowCloseButton", 2f);
             }
@@ -65,7 +65,7 @@ public sealed class UIBuyButton : MonoBehaviour
     IEnumerator StartFadeColor()
     {
         yield return CoroutineHelper.UnscaledWaitForSeconds(0.5f);
-        _enabled = true;
+        _fading = true;
     }
 
     /// <summary>

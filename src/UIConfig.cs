@@ -16,7 +16,7 @@ public sealed class UIConfig : UIMenuPanel
     /// <summary>
     /// Set by Reset so OnDisable does not save widget values over the reset prefs.
     /// </summary>
-    private bool _noCheck = false;
+    private bool _skipSave = false;
     private SCMenu _menu;
 
     [Header("Containers")]
@@ -97,7 +97,7 @@ public sealed class UIConfig : UIMenuPanel
 
         // Hides the resolution and misc graphics rows and tightens the spacing; the panel is
         // activated briefly because GameObject.Find only finds active objects.
-        Action executeForDebugRemoval = () =>
+        Action hideResolutionAndMiscRows = () =>
         {
             graphicsSettings.SetActive(true);
             var names = new string[] { "Label_Graphics_Resolutions", "Widget_Graphics_Resolutions", "Label_Graphics_Misc", "Widget_Graphics_Misc" };
@@ -152,7 +152,7 @@ public sealed class UIConfig : UIMenuPanel
         }
         else
         {
-            executeForDebugRemoval();
+            hideResolutionAndMiscRows();
         }
         
 
@@ -165,12 +165,12 @@ public sealed class UIConfig : UIMenuPanel
         // Opening always starts on the general tab.
         ShowContainer(0);
         // Clears a skip left by an earlier Reset so the next close saves again.
-        _noCheck = false;
+        _skipSave = false;
     }
 
     void OnDisable()
     {
-        if (_noCheck)
+        if (_skipSave)
         {
             return;
         }
@@ -373,12 +373,12 @@ public sealed class UIConfig : UIMenuPanel
     }
 
     /// <summary>
-    /// Closing the menu triggers OnDisable, which _noCheck keeps from saving over the reset values.
+    /// Closing the menu triggers OnDisable, which _skipSave keeps from saving over the reset values.
     /// </summary>
     public void Reset()
     {
         GamePrefs.Reset();
-        _noCheck = true;
+        _skipSave = true;
         // force close
         _menu.CloseAll();
     }

@@ -19,27 +19,27 @@ public sealed class UIEndLevel : UIBaseWindow
         base.Awake();
         // The same window type serves game over ("player.dead") and victory ("player.win"), chosen
         // by isGameOver before Awake.
-        Messenger.Register("player." + ((isGameOver) ? "dead" : "win"), OnPlayerWin);
+        Messenger.Register("player." + ((isGameOver) ? "dead" : "win"), OnLevelEnd);
     }
 
     private void OnDestroy()
     {
-        Messenger.Unregister("player." + ((isGameOver) ? "dead" : "win"), OnPlayerWin);
+        Messenger.Unregister("player." + ((isGameOver) ? "dead" : "win"), OnLevelEnd);
     }
 
-    private void OnPlayerWin(BasicMessage m)
+    private void OnLevelEnd(BasicMessage m)
     {
         nbKills.text = Player.NumberKilled.ToString() + "/" + Player.NumberOfEnemies;
         nbDeath.text = Player.NumberOfDeath.ToString();
 
-        var timeCouter = GetComponentInParent<TimeCounter>();
+        var timeCounter = GetComponentInParent<TimeCounter>();
 
-        if(timeCouter == null)
+        if(timeCounter == null)
         {
-            timeCouter = UnityEngine.Object.FindObjectOfType<TimeCounter>();
+            timeCounter = UnityEngine.Object.FindObjectOfType<TimeCounter>();
         }
 
-        totalTime.text = timeCouter.GetElaspsedTime();
+        totalTime.text = timeCounter.GetElaspsedTime();
 
         if (!isGameOver)
         {
@@ -58,7 +58,7 @@ public sealed class UIEndLevel : UIBaseWindow
             else
                 rank.text = "E";
 
-            int finalScore = GetFinalScore(killRatio, timeCouter.GetMaxTime(), timeCouter.GetElapsedTime());
+            int finalScore = GetFinalScore(killRatio, timeCounter.GetMaxTime(), timeCounter.GetElapsedTime());
             //Save progress
             var player = GameObject.FindWithTag("Player");
             var stats = (PlayerStatsManager)player.GetComponent(typeof(PlayerStatsManager));

@@ -166,10 +166,10 @@ public sealed class UIVRManager : MonoBehaviour
     /// <summary>
     /// Attach the UI to a specific anchor
     /// </summary>
-    public void AttachTo(Transform transform, Vector3 position, Quaternion rotation, Vector3 scale)
+    public void AttachTo(Transform parent, Vector3 position, Quaternion rotation, Vector3 scale)
     {
-        // With a null transform the canvas moves to the scene root.
-        _canvas.SetParent(transform, true);
+        // With a null parent the canvas moves to the scene root.
+        _canvas.SetParent(parent, true);
         _canvas.localPosition = position;
         _canvas.localRotation = rotation;
         _canvas.localScale = scale;
@@ -211,13 +211,13 @@ public sealed class UIVRManager : MonoBehaviour
     {
         // Toggles placement: a head-attached canvas is frozen in the world with the crosshair
         // shown for aiming, and a free one goes back onto the head with the crosshair hidden.
-        var currentParent = _canvas.parent == head;
+        var isAttachedToHead = _canvas.parent == head;
 
         // Recentering before reattaching places the UI in front of the current view direction.
         Recenter();
-        SetCrosshairVisible(currentParent);
+        SetCrosshairVisible(isAttachedToHead);
 
-        if (currentParent)
+        if (isAttachedToHead)
         {
             AttachToRoot();
         }

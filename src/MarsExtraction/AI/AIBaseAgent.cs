@@ -208,13 +208,13 @@ namespace MarsExtraction.AI
         protected virtual void LookPlayer()
         {
             // Head turns toward the player's collider centre while keeping its current roll.
-            Vector3 direction = Quaternion.LookRotation(m_targetCollider.bounds.center - m_headTransform.position).eulerAngles;
+            Vector3 lookAngles = Quaternion.LookRotation(m_targetCollider.bounds.center - m_headTransform.position).eulerAngles;
 
             Vector3 euler = m_headTransform.rotation.eulerAngles;
 
-            direction.z = euler.z;
+            lookAngles.z = euler.z;
 
-            m_headTransform.rotation = Quaternion.Euler(direction);
+            m_headTransform.rotation = Quaternion.Euler(lookAngles);
 
 
         }

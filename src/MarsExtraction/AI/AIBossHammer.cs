@@ -73,13 +73,13 @@ namespace MarsExtraction.AI
 
         protected override void LookPlayer()
         {
-            Vector3 direction = Quaternion.LookRotation(m_targetCollider.bounds.center - m_headTransform.position).eulerAngles;
+            Vector3 lookAngles = Quaternion.LookRotation(m_targetCollider.bounds.center - m_headTransform.position).eulerAngles;
 
             Vector3 euler = m_headTransform.rotation.eulerAngles;
 
-            direction.z = euler.z;
+            lookAngles.z = euler.z;
 
-            m_headTransform.rotation = Quaternion.Euler(direction);
+            m_headTransform.rotation = Quaternion.Euler(lookAngles);
 
             // Both weapon systems are aimed straight at the player each time the head turns.
             _laserSystem.transform.rotation =

@@ -153,9 +153,9 @@ namespace MarsExtraction.AI
         {
             base.AIUpdate();
 
-            bool valid = m_agent.velocity != Vector3.zero;
+            bool isMoving = m_agent.velocity != Vector3.zero;
 
-            if(valid)
+            if(isMoving)
             {
                 if(m_agentState == AIAgentState.Attack)
                 {
@@ -221,7 +221,7 @@ namespace MarsExtraction.AI
 
             if (m_agent.remainingDistance <= m_agent.stoppingDistance && _canMoveToNextTarget)
             {
-                bool canWalk = false;
+                bool shouldWait = false;
 
                 // Two 0-5 rolls: with m_scoreToWalk 4, sums 0-3 (6 of 36 outcomes) make it wait
                 // m_waitTime instead of moving on.
@@ -230,10 +230,10 @@ namespace MarsExtraction.AI
                     int A = Random.Range(0, 6);
                     int B = Random.Range(0, 6);
 
-                    canWalk = (A + B) < m_scoreToWalk;
+                    shouldWait = (A + B) < m_scoreToWalk;
                 }
 
-                if (!canWalk)
+                if (!shouldWait)
                 {
                     SetDestination(m_paths[PathIndex++]);
                 }

@@ -151,7 +151,7 @@ namespace MarsExtraction.Game.Multiplayer
             _done = true;
             Time.timeScale = 0;
 
-            ushort minFrag = ushort.MaxValue;
+            ushort minScore = ushort.MaxValue;
             ushort bestPlayer = 0;
             ushort[] scores = new ushort[_playerCount];
             string[] names = new string[_playerCount];
@@ -171,10 +171,10 @@ namespace MarsExtraction.Game.Multiplayer
                 names[i] = string.Format("Player {0}", i + 1);
                 scores[i] = (ushort)(_fragLimit - _frags[i]);
 
-                if (scores[i] < minFrag)
+                if (scores[i] < minScore)
                 {
                     bestPlayer = i;
-                    minFrag = scores[i];
+                    minScore = scores[i];
                 }
             }
 

@@ -78,16 +78,16 @@ namespace MarsExtraction.Systems.Weapons
                 return;
             }
 
-            int shootPoints;
+            int shootPointCount;
             SpawnPoint[] spawnPoints = GetComponentsInChildren<SpawnPoint>();
 
-            shootPoints = spawnPoints.Length;
+            shootPointCount = spawnPoints.Length;
 
-            if (shootPoints > 0)
+            if (shootPointCount > 0)
             {
-                m_shootPoints = new Transform[shootPoints];
+                m_shootPoints = new Transform[shootPointCount];
 
-                for (int i = 0; i < shootPoints; i++)
+                for (int i = 0; i < shootPointCount; i++)
                 {
                     m_shootPoints[i] = (Transform)spawnPoints[i].GetComponent(typeof(Transform));
                 }
@@ -108,8 +108,8 @@ namespace MarsExtraction.Systems.Weapons
         void Start()
         {
             // Set crosshair sprite & color
-            SpriteRenderer sprite = (SpriteRenderer)m_crosshair.GetComponent(typeof(SpriteRenderer));
-            m_weaponCrosshairMessage.Set(sprite.sprite, sprite.color, m_player.PlayerIndex);        
+            SpriteRenderer crosshairRenderer = (SpriteRenderer)m_crosshair.GetComponent(typeof(SpriteRenderer));
+            m_weaponCrosshairMessage.Set(crosshairRenderer.sprite, crosshairRenderer.color, m_player.PlayerIndex);        
         }
 
         void Update()

@@ -24,7 +24,7 @@ namespace MarsExtraction.Systems.Weapons
         /// <summary>
         /// Index into _activeWeapons; -1 means no weapon is selected.
         /// </summary>
-        int _activeWeapon = -1;
+        int _activeWeaponIndex = -1;
 
         [SerializeField]
         AudioSource _audio;
@@ -60,7 +60,7 @@ namespace MarsExtraction.Systems.Weapons
             get
             {
                 // Index into _activeWeapons, not _weaponStore.
-                return _activeWeapon > -1 ? _activeWeapons[_activeWeapon] : null;
+                return _activeWeaponIndex > -1 ? _activeWeapons[_activeWeaponIndex] : null;
             }
 
             set
@@ -70,13 +70,13 @@ namespace MarsExtraction.Systems.Weapons
                 // Weapons the player does not own are ignored without any error.
                 if (index > -1)
                 {
-                    if (_activeWeapon > -1)
+                    if (_activeWeaponIndex > -1)
                     {
-                        _activeWeapons[_activeWeapon].Select(false);
+                        _activeWeapons[_activeWeaponIndex].Select(false);
                     }
 
-                    _activeWeapon = index;
-                    _activeWeapons[_activeWeapon].Select(true);
+                    _activeWeaponIndex = index;
+                    _activeWeapons[_activeWeaponIndex].Select(true);
 
                     NotifyChanged();
                 }
@@ -91,7 +91,7 @@ namespace MarsExtraction.Systems.Weapons
         void Awake()
         {
             Transform current = (Transform)GetComponent(typeof(Transform));
-            Transform tNewParent = null;
+            Transform instanceTransform = null;
 
             GameObject instance = null;
 
@@ -109,13 +109,13 @@ namespace MarsExtraction.Systems.Weapons
                 instance = Instantiate(_weaponPrefabs[i], Vector3.zero, Quaternion.identity) as GameObject;
                 _weaponStore[i] = (Weapon)instance.GetComponent(typeof(Weapon));
 
-                tNewParent = (Transform)instance.GetComponent(typeof(Transform));
-                tNewParent.parent = current;
+                instanceTransform = (Transform)instance.GetComponent(typeof(Transform));
+                instanceTransform.parent = current;
                 // Local transform values are copied from the prefab after parenting, so the
                 // prefab's authored offset is kept relative to the manager.
-                tNewParent.localPosition = _weaponPrefabs[i].transform.localPosition;
-                tNewParent.localRotation = _weaponPrefabs[i].transform.localRotation;
-                tNewParent.localScale = Vector3.one;
+                instanceTransform.localPosition = _weaponPrefabs[i].transform.localPosition;
+                instanceTransform.localRotation = _weaponPrefabs[i].transform.localRotation;
+                instanceTransform.localScale = Vector3.one;
 
                 instance.SetActive(false);
             }
@@ -142,9 +142,9 @@ namespace MarsExtraction.Systems.Weapons
                 }
             }
 
-            _activeWeapon = _activeWeapons.Count > 0 ? 0 : -1;
+            _activeWeaponIndex = _activeWeapons.Count > 0 ? 0 : -1;
 
-            if (_activeWeapon > -1)
+            if (_activeWeaponIndex > -1)
             {
                 StartCoroutine(InitializeFirstWeapon());
             }
@@ -165,7 +165,7 @@ namespace MarsExtraction.Systems.Weapons
 
         public void Shoot()
         {
-            if (_activeWeapon > -1)
+            if (_activeWeaponIndex > -1)
             {
                 ActiveWeapon.Shoot();
             }
@@ -196,8 +196,8 @@ namespace MarsExtraction.Systems.Weapons
                 _activeWeapons.Add(_weaponStore[index]);
                 // The old weapon is deselected; the new one's selection is deferred by
                 // InitializeFirstWeapon.
-                if (_activeWeapon > -1) ActiveWeapon.Select(false);
-                _activeWeapon = _activeWeapons.IndexOf(_weaponStore[index]);
+                if (_activeWeaponIndex > -1) ActiveWeapon.Select(false);
+                _activeWeaponIndex = _activeWeapons.IndexOf(_weaponStore[index]);
 
                 StartCoroutine(InitializeFirstWeapon());
             }
@@ -214,21 +214,21 @@ namespace MarsExtraction.Systems.Weapons
                 // Removing a weapon before the active one moves the active index back one slot.
                 // When the active weapon is removed, the one before it is selected (the new first
                 // one when it was first) and listeners are told; with none left the index is -1.
-                if(_activeWeapon > index)
+                if(_activeWeaponIndex > index)
                 {
-                    _activeWeapon--;
+                    _activeWeaponIndex--;
                 }
-                else if(_activeWeapon == index)
+                else if(_activeWeaponIndex == index)
                 {
                     weapon.Select(false);
-                    _activeWeapon = -1;
+                    _activeWeaponIndex = -1;
                 }
                 
                 _activeWeapons.RemoveAt(index);
 
                 weapon.gameObject.SetActive(false);
 
-                if(_activeWeapon == -1 && _activeWeapons.Count > 0)
+                if(_activeWeaponIndex == -1 && _activeWeapons.Count > 0)
                 {
                     SetWeapon(index > 0 ? index - 1 : 0);
                 }
@@ -240,12 +240,12 @@ namespace MarsExtraction.Systems.Weapons
             // Without weapons there is nothing to select.
             if (_activeWeapons.Count == 0) return;
 
-            if (_activeWeapon > -1)
+            if (_activeWeaponIndex > -1)
             {
                 ActiveWeapon.Select(false);
             }
 
-            _activeWeapon = index;
+            _activeWeaponIndex = index;
             ActiveWeapon.Select(true);
 
             if (GamePrefs.settings.AudioEnabled)
@@ -258,10 +258,10 @@ namespace MarsExtraction.Systems.Weapons
 
         public void NextWeapon()
         {
-            int new_weapon = _activeWeapon;
+            int new_weapon = _activeWeaponIndex;
 
             // Wraps around, for example with 3 weapons index 2 goes to 0.
-            if (_activeWeapon + 1 >= _activeWeapons.Count)
+            if (_activeWeaponIndex + 1 >= _activeWeapons.Count)
             {
                 new_weapon = 0;
             }
@@ -275,10 +275,10 @@ namespace MarsExtraction.Systems.Weapons
 
         public void PreviousWeapon()
         {
-            int new_weapon = _activeWeapon;
+            int new_weapon = _activeWeaponIndex;
 
             // Wraps backwards, for example index 0 goes to Count - 1.
-            if (_activeWeapon - 1 < 0)
+            if (_activeWeaponIndex - 1 < 0)
             {
                 new_weapon = _activeWeapons.Count - 1;
             }
@@ -311,7 +311,7 @@ namespace MarsExtraction.Systems.Weapons
 
         public void SetCrosshairVisible(bool isVisible)
         {
-            if (_activeWeapon == -1) return;
+            if (_activeWeaponIndex == -1) return;
             ActiveWeapon.SetCrosshairVisible(isVisible);
         }
 

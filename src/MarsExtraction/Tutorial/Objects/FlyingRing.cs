@@ -9,7 +9,7 @@ namespace MarsExtraction.Tutorial.Objects
     {
         // private fields
         private FlyingRingScenario _flyingGroup;
-        private Transform _transform;
+        private Transform _childTransform;
 
         // accesor
         public Transform Target { get; set; }
@@ -17,7 +17,7 @@ namespace MarsExtraction.Tutorial.Objects
         void Start()
         {
             // Expects at least one child; GetChild(0) throws when there is none.
-            _transform = (Transform)transform.GetChild(0).GetComponent(typeof(Transform));
+            _childTransform = (Transform)transform.GetChild(0).GetComponent(typeof(Transform));
             // The parent must hold the FlyingRingScenario that decides whether this ring counts.
             _flyingGroup = (FlyingRingScenario)transform.parent.GetComponent(typeof(FlyingRingScenario));   
         }
@@ -25,7 +25,7 @@ namespace MarsExtraction.Tutorial.Objects
         void Update()
         {
             // Target must be set before the first Update, or this throws.
-            _transform.rotation = Quaternion.LookRotation(_transform.position - Target.position);
+            _childTransform.rotation = Quaternion.LookRotation(_childTransform.position - Target.position);
         }
 
         void OnTriggerEnter(Collider other)
