@@ -223,7 +223,7 @@ namespace MarsExtraction.AI
             {
                 bool shouldWait = false;
 
-                // Two 0-5 rolls: with m_scoreToWalk 4, sums 0-3 (6 of 36 outcomes) make it wait
+                // Two 0-5 rolls: with m_scoreToWalk 4, sums 0-3 (10 of 36 outcomes) make it wait
                 // m_waitTime instead of moving on.
                 if (m_scoreToWalk > 0)
                 {
