@@ -69,7 +69,7 @@ public sealed class SCMenu : SCBase
             vlg.padding = new RectOffset(0, 0, 25, 25);
         }
 
-        currentVersion.text = string.Format("M.A.R.S. Extraction {0}", "1.8.7");
+        currentVersion.text = string.Format("M.A.R.S. Extraction {0}", GamePrefs.Version);
         statusVersion.text = GameVersion.IsShareware ? "Unregistered version" : "Registered version";
         statusVersion.color = GameVersion.IsShareware ? Color.red : Color.green;
 
@@ -168,7 +168,7 @@ public sealed class SCMenu : SCBase
     {
         // Moving left gives x = -450 - width/2 + 75, so a width of 300 gives -525. Moving left
         // uses _animationStart as the duration and returning uses _animationEnd.
-        menuButtons.DOLocalMoveX(left ? (-450f - menuButtons.rect.width / 2f - WindowOffset) : 0f, left ? _animationStart : _animationEnd);
+        menuButtons.DOLocalMoveX(left ? (-WindowWidth / 2f - menuButtons.rect.width / 2f - WindowOffset) : 0f, left ? _animationStart : _animationEnd);
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ namespace MarsExtraction.Utils {
                 _y = _y - Mathf.Floor(_y);
                 // min is the centre and max the amplitude: the defaults swing Y between 1.0 and
                 // 2.0.
-                _position.y = max * Mathf.Sin(6.2831855f * _y) + min;
+                _position.y = max * Mathf.Sin(2f * Mathf.PI * _y) + min;
                 _transform.localPosition = _position;
             }
         }
