@@ -62,9 +62,8 @@ public sealed class SCGame : SCBase
         // Only TimeCounters that exist at call time are switched. Any created later keep their own
         // mode.
         var timers = FindObjectsOfType<TimeCounter>();
-        var length = timers.Length;
 
-        for (int i = 0, l = length; i < l; i++)
+        for (int i = 0, l = timers.Length; i < l; i++)
 		{
             timers[i].TimeAttackMode = (mode == GameLevelManager.GameMode.TimeAttack);
 		}

@@ -17,7 +17,7 @@ namespace MarsExtraction.Tutorial.Objects
         void Start()
         {
             // Expects at least one child; GetChild(0) throws when there is none.
-            _childTransform = (Transform)transform.GetChild(0).GetComponent(typeof(Transform));
+            _childTransform = transform.GetChild(0);
             // The parent must hold the FlyingRingScenario that decides whether this ring counts.
             _flyingGroup = (FlyingRingScenario)transform.parent.GetComponent(typeof(FlyingRingScenario));   
         }
